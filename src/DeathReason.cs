@@ -1,0 +1,5 @@
+public enum DeathReason
+{
+	Bad,
+	Shark
+}

@@ -1,0 +1,6 @@
+public enum PalmBoxState
+{
+	Empty,
+	Growing,
+	Ready
+}

@@ -1,0 +1,6 @@
+public enum WaterPurifierState
+{
+	Empty,
+	Purifying,
+	Ready
+}
