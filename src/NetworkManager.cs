@@ -177,8 +177,7 @@ public class NetworkManager : MonoBehaviour {
 			MapSystem.API_CreateMap (mapToLoad);
 		}
 		{
-			// The path is built from saveName, not mapToLoad.
-			string full = Path.Combine (Application.persistentDataPath, saveName + ".sav");
+			string full = Path.Combine (Application.persistentDataPath, mapToLoad + ".sav");
 			Debug.Log ("startUploadingMap: full path is " + full);
 			// The whole file goes into one array; the cast limits its size to int range.
 			using (FileStream fs = new FileStream (full, FileMode.Open)) {

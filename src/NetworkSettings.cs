@@ -4,6 +4,6 @@ class NetworkSettings {
 	/// <summary>
 	/// The UDP game connection targets this address, together with the room port from the server.
 	/// </summary>
-	public static string MASTER_IP = "192.168.0.102";
-	public static int MASTER_PORT = 12345;
+	public static string MASTER_IP = System.Environment.GetEnvironmentVariable("GAME_MASTER_IP") ?? "127.0.0.1";
+	public static int MASTER_PORT = int.TryParse(System.Environment.GetEnvironmentVariable("GAME_MASTER_PORT"), out int p) ? p : 12345;
 }

@@ -169,7 +169,7 @@ public class UIMultiplayer : MonoBehaviour
 		}
 	}
 
-	public void RefreshUIServerList(RoomInfo[] servers)
+	public void RefreshUIServerList(ServerInfo[] servers)
 	{
 		// Old entries are removed from the content parent before Destroy, which only takes effect
 		// at the end of the frame, so they drop out of the layout at once.
@@ -192,7 +192,7 @@ public class UIMultiplayer : MonoBehaviour
 		}
 		for (int i = 0; i < servers.Length; i++)
 		{
-			RoomInfo roomInfo = servers[i];
+			ServerInfo roomInfo = servers[i];
 			ServerItem component = ((GameObject)UnityEngine.Object.Instantiate(UIServerItem)).GetComponent<ServerItem>();
 			component.gameObject.SetActive(true);
 			component.transform.SetParent(ServerListContent);

@@ -1,0 +1,6 @@
+public enum NetworkMode
+{
+	None,
+	RoomOwner,
+	RoomGuest
+}

@@ -1,0 +1,6 @@
+public enum RoomRequestState
+{
+	StateInProgress,
+	Ready,
+	Error
+}

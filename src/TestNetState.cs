@@ -1,0 +1,6 @@
+public enum TestNetState
+{
+	Connecting,
+	Ready,
+	ConnectionFailed
+}
