@@ -462,7 +462,7 @@ public class PlayerMovement : MonoBehaviour
 			{
 				speed = swimSpeed;
 			}
-			else if (PlayerSystem.Singleton != null && PlayerSystem.Singleton.getActiveItem() == ActiveItemType.None)
+			else if (PlayerSystem.Singleton != null && PlayerSystem.Singleton.getActiveItem() == ItemType.None)
 			{
 				speed = walkSpeed_withoutItem;
 			}

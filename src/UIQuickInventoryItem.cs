@@ -1,0 +1,7 @@
+using UnityEngine;
+
+//one slot of the quick access bar
+public class UIQuickInventoryItem : MonoBehaviour
+{
+	public ItemType HoldingItemType;
+}
