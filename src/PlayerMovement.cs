@@ -285,7 +285,7 @@ public class PlayerMovement : MonoBehaviour
 
 						}
 					}
-					else if (t.phase == TouchPhase.Moved)
+					else if (t.phase == TouchPhase.Moved || t.phase == TouchPhase.Stationary)
 					{
 						if (t.position.x < Screen.width / 2)
 						{
@@ -314,8 +314,8 @@ public class PlayerMovement : MonoBehaviour
 						{
 							if (rFingerID == t.fingerId)
 							{
-								// Look input exists only while the finger moves; a still finger
-								// keeps the last delta until it lifts.
+								// Look input is the finger's movement in this frame, so a still
+								// finger stops the turn.
 								rFingerInput = t.deltaPosition * Time.smoothDeltaTime;
 							}
 						}

@@ -1,0 +1,198 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// The player on the sea (the ground plane y = 0, so always at swimming speed 0.75)
+public class MovementTests
+{
+	static Transform Body => PlayerMovement.Singleton.transform;
+
+	static Touch T (int id, float x, float y, TouchPhase phase, float dx = 0) => new Touch (id, new Vector2 (x, y), phase, new Vector2 (dx, 0));
+
+	static void Play (int mode)
+	{
+		Game.Start ();
+		Game.CreateMap ("Bay");
+		Game.UI.SetControllingMode (mode);
+		Game.Seconds (1);
+		Assert.Equal (Vector3.zero, Body.position);
+	}
+
+	static void PressScreen ()
+	{
+		Input.SetMouseButton (0, true, false, true);
+		Game.UI.OnPointerDownSafe ();
+		Input.SetMouseButton (0, false, false, true);
+	}
+
+	static void At (float x, float y, float z)
+	{
+		Vector3 p = Body.position;
+		Assert.True (Vector3.Distance (new Vector3 (x, y, z), p) < 0.005f, $"player at {p.x:F3}, {p.y:F3}, {p.z:F3}");
+	}
+
+	static float Highest (int frames)
+	{
+		float top = 0;
+		for (int i = 0; i < frames; i++) {
+			Game.Frames (1);
+			top = Mathf.Max (top, Body.position.y);
+		}
+		return top;
+	}
+
+	[Fact]
+	public void TouchesMoveTurnAndJumpThePlayer ()
+	{
+		Play (0);
+		PressScreen ();
+		Input.SetTouches (T (1, 300, 300, TouchPhase.Began), T (2, 1000, 300, TouchPhase.Began));
+		Game.Frames (1);
+		Input.SetTouches (T (1, 300, 350, TouchPhase.Moved), T (2, 1003, 300, TouchPhase.Moved, 3));
+		Game.Frames (1);
+		// the fingers rest: the body keeps moving, the view stops turning
+		Input.SetTouches (T (1, 300, 350, TouchPhase.Stationary), T (2, 1003, 300, TouchPhase.Stationary));
+		Game.Seconds (2);
+		Assert.Equal (5, PlayerMovement.Singleton.getRotX (), 3); // 3 px * 1/30 s * 50
+		Assert.Equal (5, Body.eulerAngles.y, 1);
+		Assert.Equal (5, Camera.main.transform.eulerAngles.y, 1);
+		// a 50 px drag is half the stick: half of 0.75 per second
+		Assert.Equal (0.375f * 61 / 30, Body.position.magnitude, 3);
+		Assert.True (Body.position.x > 0.02f);
+
+		Input.SetTouches (T (1, 300, 350, TouchPhase.Ended));
+		Game.Frames (1);
+		Vector3 stop = Body.position;
+		Input.SetTouches (T (3, 10, 10, TouchPhase.Began));
+		Game.Frames (1);
+		Input.SetTouches ();
+		Assert.InRange (Highest (15), 0.4f, 1f);
+		Game.Seconds (2);
+		Assert.Equal (stop, Body.position);
+	}
+
+	[Fact]
+	public void TouchesCountOnlyWhilePressedAndNotOnTheJumpButton ()
+	{
+		Play (0);
+		Input.SetMouseButton (1, true, false, true);
+		Game.UI.OnPointerDownSafe ();
+		Input.SetTouches (T (1, 300, 300, TouchPhase.Began));
+		Game.Frames (1);
+		Input.SetTouches (T (1, 300, 400, TouchPhase.Moved));
+		Game.Seconds (1);
+		Assert.Equal (Vector3.zero, Body.position);
+
+		// a touch that begins on the jump button only jumps
+		PressScreen ();
+		Input.SetTouches (T (1, 10, 10, TouchPhase.Began));
+		Game.Frames (1);
+		Input.SetTouches (T (1, 10, 110, TouchPhase.Moved));
+		Game.Seconds (2);
+		Assert.Equal (Vector3.zero, Body.position);
+
+		Input.SetTouches (T (2, 300, 300, TouchPhase.Began));
+		Game.Frames (1);
+		Input.SetTouches (T (2, 300, 400, TouchPhase.Moved));
+		Game.Frames (3);
+		Assert.True (PlayerMovement.Singleton.movePad.enabled);
+		Input.SetMouseButton (0, false, true, false);
+		Game.UI.OnPointerUpSafe ();
+		Game.Frames (1);
+		float z = Body.position.z;
+		Assert.True (z > 0.05f);
+		Game.Seconds (1);
+		Assert.Equal (z, Body.position.z);
+		Assert.False (PlayerMovement.Singleton.movePad.enabled);
+	}
+
+	[Fact]
+	public void JoystickMovesTapDragTurnsAndTheJumpButtonJumps ()
+	{
+		Play (1);
+		Assert.True (Game.UI.JoystickSystem.activeSelf);
+		Assert.False (Game.UI.ArrayControlSystem.activeSelf);
+		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
+		Vector3 stick = RaftJoystick.Singleton.transform.position;
+		RaftJoystick.Singleton.OnDrag (new PointerEventData { position = new Vector2 (stick.x, stick.y + 200) });
+		Game.Seconds (1);
+		At (0, 0, 0.75f);
+
+		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (-6, 0) });
+		Game.Seconds (2);
+		Assert.Equal (-10, PlayerMovement.Singleton.getRotX (), 3);
+		Assert.Equal (350, Body.eulerAngles.y, 1);
+		Assert.True (Body.position.x < -0.05f);
+
+		Input.SetTouches ();
+		Game.Frames (1);
+		Vector3 stop = Body.position;
+		Game.UI.OnJumpBtnDown ();
+		Assert.InRange (Highest (15), 0.4f, 1f);
+		Game.Seconds (2);
+		Assert.Equal (stop, Body.position);
+	}
+
+	[Fact]
+	public void ArrowButtonsMoveAndStrafe ()
+	{
+		Play (2);
+		Assert.True (Game.UI.ArrayControlSystem.activeSelf);
+		Assert.False (Game.UI.JoystickSystem.activeSelf);
+		ArrayController arrows = ArrayController.Singleton;
+		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
+		arrows.Array_Up_Down ();
+		Game.Seconds (1);
+		arrows.Array_Up_Up ();
+		arrows.Array_Right_Down ();
+		Game.Seconds (1);
+		At (0.75f, 0, 0.75f);
+		arrows.Array_Right_Up ();
+		arrows.Array_Left_Down ();
+		arrows.Array_Bottom_Down ();
+		Input.SetTouches ();
+		Game.Seconds (1);
+		At (0.75f, 0, 0.75f);
+		Assert.Equal (Vector2.zero, ArrayController.moveVec);
+	}
+
+	[Fact]
+	public void LaddersAreClimbedLeftAtTheTopAndDropped ()
+	{
+		Play (1);
+		Buildable ladder = BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 1, 0, true);
+		Collider rungs = ladder.gameObject.AddComponent<BoxCollider> ();
+		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
+		Body.gameObject.SendMessage ("OnTriggerEnter", rungs);
+
+		// pulling down at the foot walks away
+		RaftJoystick.inputDir = new Vector3 (0, 0, -1);
+		Game.Seconds (1);
+		At (0, 0, -0.75f);
+
+		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
+		Game.Seconds (1);
+		At (0, 1, -0.75f);
+		// above the top (1.5) + 0.8 the player walks on
+		Game.Seconds (3);
+		Assert.InRange (Body.position.y, 2.3f, 2.34f);
+		Assert.True (Body.position.z > 0);
+
+		Body.gameObject.SendMessage ("OnTriggerExit", rungs);
+		Game.Seconds (1);
+		Assert.Equal (0, Body.position.y);
+
+		// jumping off pushes back from the ladder for 0.5 s
+		Body.gameObject.SendMessage ("OnTriggerEnter", rungs);
+		Game.Seconds (1);
+		Assert.True (Body.position.y > 0.9f);
+		float z = Body.position.z;
+		Game.UI.OnJumpBtnDown ();
+		Game.Seconds (0.5f);
+		Assert.InRange (z - Body.position.z, 0.7f, 0.85f);
+		// a ladder destroyed under the player no longer holds him
+		BuildSystem.Singleton.deleteOnGrid (BuildableType.Ladder, 0, 0, 1, 0);
+		Game.Seconds (1);
+		Assert.Equal (0, Body.position.y);
+	}
+}
