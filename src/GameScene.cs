@@ -35,7 +35,13 @@ public static class GameScene
 		foreach (BuildableType t in Enum.GetValues (typeof (BuildableType))) {
 			Buildable b = prefab<Buildable> (t.ToString ());
 			b.type = t;
-			b.gameObject.AddComponent<MeshRenderer> ().bounds = new Bounds (Vector3.zero, new Vector3 (1.5f, t == BuildableType.Ladder ? 3 : 0.2f, 1.5f));
+			Vector3 size = new Vector3 (1.5f, t == BuildableType.Ladder ? 3 : 0.2f, 1.5f);
+			b.gameObject.AddComponent<MeshRenderer> ().localBounds = new Bounds (Vector3.zero, size);
+			// On the layer that PlayerMovement.isInWater's ray looks for; a ladder is climbed from inside
+			BoxCollider box = b.gameObject.AddComponent<BoxCollider> ();
+			box.size = size;
+			box.isTrigger = t == BuildableType.Ladder;
+			b.gameObject.layer = 10;
 			build.buildablePrefabs [(int)t] = b.gameObject;
 		}
 
@@ -70,6 +76,11 @@ public static class GameScene
 		network.pfb_netPlayer = prefab<NetPlayer> ("NetPlayer").gameObject;
 
 		new GameObject ("Shark").AddComponent<SharkAI> ();
+
+		// The sea bed that a swimmer floats on, deep enough to keep him below PlayerMovement's 0.5 line
+		GameObject sea = new GameObject ("GroundCollisionPlane");
+		sea.transform.position = new Vector3 (0, -0.6f, 0);
+		sea.AddComponent<BoxCollider> ().size = new Vector3 (10000, 0, 10000);
 
 		GameObject playerObject = new GameObject ("Player");
 		playerObject.AddComponent<CharacterController> ();

@@ -1,11 +1,17 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// The player on the sea (the ground plane y = 0, so always at swimming speed 0.75)
+// The player on the start raft (x and z within 2.25; he stands at y 1.1 and walks at 2.8 with the
+// hook) and in the sea around it (at y 0.4, swimming at 0.75)
 public class MovementTests
 {
 	static Transform Body => PlayerMovement.Singleton.transform;
+
+	static bool InWater => PlayerMovement.Singleton.isInWater ();
+
+	static GroundType Ground => (GroundType)typeof (PlayerMovement).GetField ("groundType", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (PlayerMovement.Singleton);
 
 	static Touch T (int id, float x, float y, TouchPhase phase, float dx = 0) => new Touch (id, new Vector2 (x, y), phase, new Vector2 (dx, 0));
 
@@ -15,7 +21,8 @@ public class MovementTests
 		Game.CreateMap ("Bay");
 		Game.UI.SetControllingMode (mode);
 		Game.Seconds (1);
-		Assert.Equal (Vector3.zero, Body.position);
+		At (0, 1.1f, 0);
+		Assert.False (InWater);
 	}
 
 	static void PressScreen ()
@@ -52,12 +59,12 @@ public class MovementTests
 		Game.Frames (1);
 		// the fingers rest: the body keeps moving, the view stops turning
 		Input.SetTouches (T (1, 300, 350, TouchPhase.Stationary), T (2, 1003, 300, TouchPhase.Stationary));
-		Game.Seconds (2);
+		Game.Seconds (1);
 		Assert.Equal (5, PlayerMovement.Singleton.getRotX (), 3); // 3 px * 1/30 s * 50
 		Assert.Equal (5, Body.eulerAngles.y, 1);
 		Assert.Equal (5, Camera.main.transform.eulerAngles.y, 1);
-		// a 50 px drag is half the stick: half of 0.75 per second
-		Assert.Equal (0.375f * 61 / 30, Body.position.magnitude, 3);
+		// a 50 px drag is half the stick: half of 2.8 per second
+		Assert.Equal (1.4f * 31 / 30, new Vector2 (Body.position.x, Body.position.z).magnitude, 2);
 		Assert.True (Body.position.x > 0.02f);
 
 		Input.SetTouches (T (1, 300, 350, TouchPhase.Ended));
@@ -66,7 +73,7 @@ public class MovementTests
 		Input.SetTouches (T (3, 10, 10, TouchPhase.Began));
 		Game.Frames (1);
 		Input.SetTouches ();
-		Assert.InRange (Highest (15), 0.4f, 1f);
+		Assert.InRange (Highest (15), 1.5f, 2.1f);
 		Game.Seconds (2);
 		Assert.Equal (stop, Body.position);
 	}
@@ -81,7 +88,7 @@ public class MovementTests
 		Game.Frames (1);
 		Input.SetTouches (T (1, 300, 400, TouchPhase.Moved));
 		Game.Seconds (1);
-		Assert.Equal (Vector3.zero, Body.position);
+		At (0, 1.1f, 0);
 
 		// a touch that begins on the jump button only jumps
 		PressScreen ();
@@ -89,7 +96,7 @@ public class MovementTests
 		Game.Frames (1);
 		Input.SetTouches (T (1, 10, 110, TouchPhase.Moved));
 		Game.Seconds (2);
-		Assert.Equal (Vector3.zero, Body.position);
+		At (0, 1.1f, 0);
 
 		Input.SetTouches (T (2, 300, 300, TouchPhase.Began));
 		Game.Frames (1);
@@ -107,7 +114,7 @@ public class MovementTests
 	}
 
 	[Fact]
-	public void JoystickMovesTapDragTurnsAndTheJumpButtonJumps ()
+	public void JoystickWalksOffTheRaftSwimsTurnsAndJumpsBackOnBoard ()
 	{
 		Play (1);
 		Assert.True (Game.UI.JoystickSystem.activeSelf);
@@ -115,8 +122,18 @@ public class MovementTests
 		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
 		Vector3 stick = RaftJoystick.Singleton.transform.position;
 		RaftJoystick.Singleton.OnDrag (new PointerEventData { position = new Vector2 (stick.x, stick.y + 200) });
+		Game.Seconds (0.5f);
+		At (0, 1.1f, 1.4f);
+		Assert.Equal (GroundType.WoodRaft, Ground);
+
+		// off the edge into the sea, where he swims
 		Game.Seconds (1);
-		At (0, 0, 0.75f);
+		Assert.True (InWater);
+		Assert.Equal (0.4f, Body.position.y, 3);
+		Assert.Equal (GroundType.Water, Ground);
+		float z = Body.position.z;
+		Game.Seconds (1);
+		Assert.Equal (z + 0.75f, Body.position.z, 3);
 
 		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (-6, 0) });
 		Game.Seconds (2);
@@ -124,11 +141,20 @@ public class MovementTests
 		Assert.Equal (350, Body.eulerAngles.y, 1);
 		Assert.True (Body.position.x < -0.05f);
 
+		// the raft's side stops a swimmer, and a jump takes him back on board
+		RaftJoystick.inputDir = new Vector3 (0, 0, -1);
+		Game.Seconds (5);
+		Assert.InRange (Body.position.z, 2.25f, 2.3f);
+		Game.UI.OnJumpBtnDown ();
+		Game.Seconds (0.5f);
+		Assert.Equal (1.1f, Body.position.y, 3);
+		Assert.False (InWater);
+
 		Input.SetTouches ();
 		Game.Frames (1);
 		Vector3 stop = Body.position;
 		Game.UI.OnJumpBtnDown ();
-		Assert.InRange (Highest (15), 0.4f, 1f);
+		Assert.InRange (Highest (15), 1.5f, 2.1f);
 		Game.Seconds (2);
 		Assert.Equal (stop, Body.position);
 	}
@@ -142,17 +168,17 @@ public class MovementTests
 		ArrayController arrows = ArrayController.Singleton;
 		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
 		arrows.Array_Up_Down ();
-		Game.Seconds (1);
+		Game.Seconds (0.5f);
 		arrows.Array_Up_Up ();
 		arrows.Array_Right_Down ();
-		Game.Seconds (1);
-		At (0.75f, 0, 0.75f);
+		Game.Seconds (0.5f);
+		At (1.4f, 1.1f, 1.4f);
 		arrows.Array_Right_Up ();
 		arrows.Array_Left_Down ();
 		arrows.Array_Bottom_Down ();
 		Input.SetTouches ();
 		Game.Seconds (1);
-		At (0.75f, 0, 0.75f);
+		At (1.4f, 1.1f, 1.4f);
 		Assert.Equal (Vector2.zero, ArrayController.moveVec);
 	}
 
@@ -160,39 +186,39 @@ public class MovementTests
 	public void LaddersAreClimbedLeftAtTheTopAndDropped ()
 	{
 		Play (1);
-		Buildable ladder = BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 1, 0, true);
-		Collider rungs = ladder.gameObject.AddComponent<BoxCollider> ();
+		// on the raft's front edge (z 2.25 to 3.75), from the sea up to 1.5
+		BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 2, 0, true);
 		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
-		Body.gameObject.SendMessage ("OnTriggerEnter", rungs);
-
-		// pulling down at the foot walks away
-		RaftJoystick.inputDir = new Vector3 (0, 0, -1);
-		Game.Seconds (1);
-		At (0, 0, -0.75f);
-
 		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
 		Game.Seconds (1);
-		At (0, 1, -0.75f);
-		// above the top (1.5) + 0.8 the player walks on
-		Game.Seconds (3);
-		Assert.InRange (Body.position.y, 2.3f, 2.34f);
-		Assert.True (Body.position.z > 0);
-
-		Body.gameObject.SendMessage ("OnTriggerExit", rungs);
-		Game.Seconds (1);
-		Assert.Equal (0, Body.position.y);
-
-		// jumping off pushes back from the ladder for 0.5 s
-		Body.gameObject.SendMessage ("OnTriggerEnter", rungs);
-		Game.Seconds (1);
-		Assert.True (Body.position.y > 0.9f);
-		float z = Body.position.z;
-		Game.UI.OnJumpBtnDown ();
-		Game.Seconds (0.5f);
-		Assert.InRange (z - Body.position.z, 0.7f, 0.85f);
+		// walked into it at z 1.77, he climbs straight up
+		Assert.InRange (Body.position.y, 1.3f, 1.6f);
+		Assert.Equal (1.77f, Body.position.z, 2);
 		// a ladder destroyed under the player no longer holds him
-		BuildSystem.Singleton.deleteOnGrid (BuildableType.Ladder, 0, 0, 1, 0);
+		BuildSystem.Singleton.deleteOnGrid (BuildableType.Ladder, 0, 0, 2, 0);
+		RaftJoystick.inputDir = Vector3.zero;
 		Game.Seconds (1);
-		Assert.Equal (0, Body.position.y);
+		Assert.Equal (1.1f, Body.position.y, 3);
+
+		// above its top (1.5) + 0.8 he walks on, off its far side into the sea
+		BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 2, 0, true);
+		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
+		Game.Seconds (2);
+		Assert.InRange (Body.position.y, 2.3f, 2.34f);
+		Assert.True (Body.position.z > 2.25f);
+		Game.Seconds (1.5f);
+		Assert.True (InWater);
+
+		// turned round, he climbs out of the sea and steps off onto the raft
+		RaftJoystick.inputDir = Vector3.zero;
+		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (108, 0) });
+		Game.Seconds (1);
+		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
+		Game.Seconds (1.5f);
+		Assert.InRange (Body.position.y, 0.6f, 2.3f);
+		Assert.Equal (4.235f, Body.position.z, 2);
+		Game.Seconds (3);
+		Assert.Equal (1.1f, Body.position.y, 3);
+		Assert.InRange (Body.position.z, 0, 1.75f);
 	}
 }

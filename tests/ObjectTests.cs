@@ -332,16 +332,16 @@ public class ObjectTests
 	public void ButtonsFollowTheirOwnerScaleWithDistanceAndHide ()
 	{
 		NewMap ();
-		Game.Seconds (1); // the player, and the camera with him, lands on the sea at the origin
+		Game.Seconds (1); // the player, and the camera with him, lands on the raft
 		BedScript bed = Place<BedScript> (ItemType.Bed, new Vector3 (0, 0, 2));
 		Game.Frames (1);
 		MyButton3D but = bed.but;
 		Camera cam = Camera.main;
-		Assert.Equal (Vector3.zero, cam.transform.position);
+		Assert.Equal (new Vector3 (0, 1.1f, 0), cam.transform.position);
 		Vector3 p = new Vector3 (0, 0.4f, 2);
 		Assert.Equal (cam.WorldToScreenPoint (p), but.transform.position);
 		float near = but.transform.localScale.x;
-		Assert.Equal (720 / 600f * (1 - p.magnitude / 3.5f) * 0.8f, near, 4);
+		Assert.Equal (720 / 600f * (1 - Vector3.Distance (p, cam.transform.position) / 3.5f) * 0.8f, near, 4);
 		Assert.True (but.GetComponent<Button> ().enabled);
 
 		bed.transform.position = new Vector3 (1, 0, 3);
