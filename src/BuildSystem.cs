@@ -97,6 +97,35 @@ public class BuildSystem : ISystem
 		}
 	}
 
+	//the hammer builds the selected piece, turned as selected, on the cell in front of the player
+	public override void OnUseEnd(float time)
+	{
+		Buildable b = getActiveBuildable();
+		if (b == null)
+			return;
+		int x, y, z;
+		cellInFront(out x, out y, out z);
+		if (!build.Exists(p => p.type == b.type && p.gridX == x && p.gridY == y && p.gridZ == z && p.rotIndex == selectedRot))
+			spawnOnGrid(b.type, x, y, z, selectedRot, true);
+	}
+
+	//the last piece built on the cell in front of the player, or null
+	public Buildable findInFront()
+	{
+		int x, y, z;
+		cellInFront(out x, out y, out z);
+		return build.FindLast(p => p.gridX == x && p.gridY == y && p.gridZ == z);
+	}
+
+	//the cell one cell ahead of the player, on the level he stands on
+	void cellInFront(out int x, out int y, out int z)
+	{
+		Vector3 v = PlayerSystem.inFront(CellSize);
+		x = Mathf.RoundToInt(v.x / CellSize);
+		y = Mathf.FloorToInt(v.y / LevelHeight);
+		z = Mathf.RoundToInt(v.z / CellSize);
+	}
+
 	//the selected piece's prefab Buildable while the hammer is in hand, else null
 	public Buildable getActiveBuildable()
 	{

@@ -172,6 +172,11 @@ public static class GameScene
 		UIInventory inventory = new GameObject ("UIInventory").AddComponent<UIInventory> ();
 		inventory.transform.SetParent (canvas, false);
 		fill (inventory, inventory.transform);
+		for (int i = 0; i < 8; i++) {
+			UIQuickInventoryItem quick = new GameObject ("QuickSlot" + (i + 1)).AddComponent<UIQuickInventoryItem> ();
+			quick.transform.SetParent (inventory.transform, false);
+			inventory.QuickInventoryItems.Add (quick);
+		}
 
 		UIMultiplayer multiplayer = new GameObject ("UIMultiplayer").AddComponent<UIMultiplayer> ();
 		multiplayer.transform.SetParent (canvas, false);

@@ -24,7 +24,12 @@ public class InventorySystem : ISystem
 		else
 			items.Remove(type);
 
-		if (showInQueue && UINewItemQueue.Singleton != null)
+		//the hand empties when its last item is taken
+		if (n <= 0 && PlayerSystem.Singleton != null && PlayerSystem.Singleton.getActiveItem() == type)
+			PlayerSystem.Singleton.setActiveItem(ItemType.None, false);
+
+		//items taken out show no slot
+		if (showInQueue && count > 0 && UINewItemQueue.Singleton != null)
 			UINewItemQueue.Singleton.OnNewItem(type, count);
 
 		onInventoryModified();
@@ -45,6 +50,9 @@ public class InventorySystem : ISystem
 	//writes the inventory as text, one "Name xN" line per held item
 	public void onInventoryModified()
 	{
+		if (UIInventory.Singleton != null)
+			UIInventory.Singleton.RefreshQuickInventory();
+
 		if (UIGamePlayMain.Singleton == null)
 			return;
 

@@ -6,6 +6,11 @@ public class KeyboardController : MonoBehaviour
 	// Update is called once per frame
 	void Update () 
 	{
+		for (int i = 1; i <= 9; i++)
+		{
+			if (Input.GetKeyDown(KeyCode.Alpha0 + i))
+				ProcessQuickInvAccessKey(i);
+		}
 	}
 
     void ProcessQuickInvAccessKey(int num)

@@ -21,6 +21,12 @@ public class PlayerSystem : ISystem
 
 	ItemType activeItem = ItemType.None;
 
+	//how far the player reaches placed objects
+	const float reach = 2.5f;
+
+	//quarter turns of the next placed object, stepped by the rotate button
+	int placeRot = 0;
+
 	public override void Init()
 	{
 		Singleton = this;
@@ -96,6 +102,165 @@ public class PlayerSystem : ISystem
 			case ItemType.Bed: return pfb_bed != null;
 		}
 		return false;
+	}
+
+	//a point on the player's level, dist ahead of him
+	public static Vector3 inFront(float dist)
+	{
+		Transform p = PlayerMovement.Singleton.transform;
+		Vector3 f = p.forward;
+		f.y = 0;
+		return p.position + f.normalized * dist;
+	}
+
+	public override void OnRotateEnd(float time)
+	{
+		if (isPlacingItemOnMap())
+			placeRot = (placeRot + 1) % 4;
+	}
+
+	//USE acts with the held item when it is released; the hammer is BuildSystem's
+	public override void OnUseEnd(float time)
+	{
+		ItemType t = activeItem;
+		if (t == ItemType.None || !ItemSystem.isItemUseable(t))
+			return;
+
+		if (t == ItemType.Hook)
+		{
+			throwHook(time);
+		}
+		else if (t == ItemType.Potato || t == ItemType.CookedPotato || t == ItemType.CodFish || t == ItemType.CookedCodFish
+			|| t == ItemType.TenchFish || t == ItemType.CookedTenchFish || t == ItemType.DrinkableWaterMug)
+		{
+			PlayerLifeFunctionsSystem.Singleton.onItemEaten(t);
+			InventorySystem.Singleton.addItem(t, -1);
+		}
+		else if (isPlacingItemOnMap())
+		{
+			placeItem();
+		}
+		else if (t == ItemType.EmptyMug)
+		{
+			if (PlayerMovement.Singleton.GetDistToWater() < reach)
+			{
+				InventorySystem.Singleton.addItem(ItemType.SaltWaterMug, 1);
+				InventorySystem.Singleton.addItem(t, -1);
+				setActiveItem(ItemType.SaltWaterMug, false);
+			}
+		}
+		else if (t == ItemType.SaltWaterMug)
+		{
+			WaterPurifier wp = placedInReach<WaterPurifier>();
+			if (wp != null && wp.state == WaterPurifierState.Empty)
+			{
+				wp.startPurifier();
+				InventorySystem.Singleton.addItem(t, -1);
+			}
+		}
+		else if (t == ItemType.Seeds)
+		{
+			PalmBox pb = placedInReach<PalmBox>();
+			if (pb != null && pb.state == PalmBoxState.Empty)
+			{
+				pb.startGrowing();
+				InventorySystem.Singleton.addItem(t, -1);
+			}
+		}
+		else if (t == ItemType.Axe)
+		{
+			useAxe();
+		}
+	}
+
+	//the longer USE was held, the farther the hook lands (8 a second, up to 10); it catches the
+	//floating item nearest to that spot
+	void throwHook(float time)
+	{
+		Vector3 spot = inFront(Mathf.Min(time * 8f, 10f));
+		Item best = null;
+		float bestDist = 1.5f;
+		foreach (GameObject go in GameObject.FindGameObjectsWithTag("Items"))
+		{
+			Vector3 d = go.transform.position - spot;
+			d.y = 0;
+			Item i = go.GetComponent<Item>();
+			if (i != null && d.magnitude < bestDist)
+			{
+				bestDist = d.magnitude;
+				best = i;
+			}
+		}
+		if (best == null)
+			return;
+		InventorySystem.Singleton.addItem(best.type, 1);
+		ItemSystem.Singleton.removeItemFromList(best.gameObject);
+		Destroy(best.gameObject);
+	}
+
+	//the held object goes on the raft in front of the player
+	void placeItem()
+	{
+		RaycastHit hit;
+		if (!Physics.Raycast(new Ray(inFront(BuildSystem.CellSize), Vector3.down), out hit, 3f, 1 << 10))
+			return;
+		ItemType t = activeItem;
+		GameObject o = ItemSystem.createItemOfType(t);
+		o.transform.position = hit.point;
+		o.transform.rotation = Quaternion.Euler(0, placeRot * 90, 0);
+		InventorySystem.Singleton.addItem(t, -1);
+		NetworkManager.Singleton.onLocalPlayerPlacedItem(t, o.transform.position, o.transform.rotation);
+	}
+
+	//a ready palm is harvested, a palm box damaged, another placed object removed; with none in
+	//reach, the raft piece in front
+	void useAxe()
+	{
+		Transform target = placedInReach<Transform>();
+		if (target == null)
+		{
+			Buildable b = BuildSystem.Singleton.findInFront();
+			if (b != null)
+			{
+				NetworkManager.Singleton.onLocalPlayerDestroyedBuildable(b);
+				BuildSystem.Singleton.deleteOnGrid(b.type, b.gridX, b.gridY, b.gridZ, b.rotIndex);
+			}
+			return;
+		}
+		PalmBox pb = target.GetComponent<PalmBox>();
+		if (pb != null && pb.state == PalmBoxState.Ready)
+		{
+			pb.onAxeHit();
+		}
+		else if (pb != null)
+		{
+			pb.applyDamage(50);
+		}
+		else
+		{
+			onObjectDestroyed(target.gameObject);
+			Destroy(target.gameObject);
+		}
+	}
+
+	//the nearest placed object with a T within reach of the player
+	T placedInReach<T>() where T : Component
+	{
+		T best = null;
+		float bestDist = reach;
+		foreach (GameObject go in createdObjects)
+		{
+			T c = go != null ? go.GetComponent<T>() : null;
+			if (c == null)
+				continue;
+			float d = Vector3.Distance(go.transform.position, PlayerMovement.Singleton.transform.position);
+			if (d < bestDist)
+			{
+				bestDist = d;
+				best = c;
+			}
+		}
+		return best;
 	}
 
 	//the local player destroyed a placed object

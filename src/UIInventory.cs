@@ -26,6 +26,20 @@ public class UIInventory : IUIController
 		}
 	}
 
+	//the slots show, in order, the useable items that the inventory holds
+	public void RefreshQuickInventory()
+	{
+		API_ResetUIQuickInventory();
+		List<ItemType> types = new List<ItemType>(InventorySystem.Singleton.items.Keys);
+		types.Sort();
+		int i = 0;
+		foreach (ItemType t in types)
+		{
+			if (i < QuickInventoryItems.Count && ItemSystem.isItemUseable(t))
+				QuickInventoryItems[i++].HoldingItemType = t;
+		}
+	}
+
 	public void ShowBuildableWindow()
 	{
 		if (Window_Buildable != null)

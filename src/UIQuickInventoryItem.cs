@@ -4,4 +4,10 @@ using UnityEngine;
 public class UIQuickInventoryItem : MonoBehaviour
 {
 	public ItemType HoldingItemType;
+
+	//the slot's button puts its item in hand
+	public void OnClicked()
+	{
+		PlayerSystem.Singleton.setActiveItem(HoldingItemType, true);
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -74,4 +75,18 @@ static class Game
 	}
 
 	public static int Count (ItemType t) => InventorySystem.Singleton.getItemCount (t);
+
+	public static ItemType Hand => PlayerSystem.Singleton.getActiveItem ();
+
+	// A click on the quick slot that shows the item
+	public static void Hold (ItemType t) => UIInventory.Singleton.QuickInventoryItems.First (q => q.HoldingItemType == t).OnClicked ();
+
+	// USE held for some seconds, then let go
+	public static void Use (float seconds = 0.1f)
+	{
+		UI.Clicked_UseItemDown ();
+		Seconds (seconds);
+		UI.Clicked_UseItemUp ();
+		Frames (1);
+	}
 }

@@ -121,6 +121,9 @@ public class SaveTests
 		Assert.Equal (30, PlayerMovement.Singleton.getRotX (), 0);
 		Assert.Equal (7, Game.Count (ItemType.Plank));
 		Assert.Equal (1, Game.Count (ItemType.Hook));
+		Assert.Equal (ItemType.None, Game.Hand);
+		Game.Hold (ItemType.Hook);
+		Assert.Equal (ItemType.Hook, Game.Hand);
 		Assert.Equal (10, BuildSystem.Singleton.build.Count);
 		Assert.Contains (BuildSystem.Singleton.build, b => b.type == BuildableType.Wall && b.gridX == 2 && b.gridZ == 1 && b.rotIndex == 3);
 		Assert.Equal (2, PlayerSystem.Singleton.createdObjects.Count);

@@ -64,7 +64,7 @@ public class MultiplayerTests
 			byte[] chest = Bytes (w => {
 				w.Write ((byte)UpdateType.ObjectNew);
 				w.Write ((byte)ItemType.Chest);
-				foreach (float f in new[] { 1, 1, 1.5f, 0, 0, 0, 1 })
+				foreach (float f in new[] { 3, 1, 3, 0, 0, 0, 1 })
 					w.Write (f);
 			});
 			Reply last = null;
@@ -83,18 +83,25 @@ public class MultiplayerTests
 				return got.Count > 0 && Walls (2, 0, 1) == 1 && Chests () == 1 && NetPlayerAt (guestPos);
 			}
 			Until (() => { Exchange (); return room.Playing == 2; });
-			Buildable stairs = BuildSystem.Singleton.spawnOnGrid (BuildableType.Stairs, -2, 0, 0, 3, true);
-			NetworkManager.Singleton.onLocalPlayerPlacedItem (ItemType.Table, new Vector3 (1, 1, 1.5f), Quaternion.identity);
-			NetworkManager.Singleton.onLocalPlayerDestroyedBuildable (stairs);
-			ItemSystem.createItemOfType (ItemType.PalmBox).GetComponent<PalmBox> ().applyDamage (500);
+			// a wall in front with the hammer, a table there, then the axe on both
+			foreach (ItemType t in new[] { ItemType.Hammer, ItemType.Table, ItemType.Axe })
+				InventorySystem.Singleton.addItem (t, 1);
+			Game.Hold (ItemType.Hammer);
+			Game.UI.Clicked_SetBuildingElement ();
+			Game.Use ();
+			Game.Hold (ItemType.Table);
+			Game.Use ();
+			Game.Hold (ItemType.Axe);
+			Game.Use ();
+			Game.Use ();
 			Until (() => Exchange () && got.Count == 4);
 			RealSeconds (0.5f, () => Exchange ());
 
 			Assert.Equal (4, got.Count);
-			Assert.Equal (BuildNew (BuildableType.Stairs, -2, 0, 0, 3), got [1]);
+			Assert.Equal (BuildNew (BuildableType.Wall, 0, 0, 1, 0), got [1]);
 			Assert.Equal (new byte[] { (byte)UpdateType.ObjectNew, (byte)ItemType.Table }, got [2] [..2]);
-			Assert.Equal ((byte)UpdateType.BuildRem, got [3] [0]);
-			Assert.Equal (new byte[] { (byte)UpdateType.ObjectRem, (byte)ItemType.PalmBox }, got [4] [..2]);
+			Assert.Equal (new byte[] { (byte)UpdateType.ObjectRem, (byte)ItemType.Table }, got [3] [..2]);
+			Assert.Equal ((byte)UpdateType.BuildRem, got [4] [0]);
 			Assert.Equal (1, Walls (2, 0, 1));
 			Assert.Equal (1, Chests ());
 			Assert.Equal (1, last.Active);
@@ -303,7 +310,7 @@ public class MultiplayerTests
 		BuildSystem.Singleton.build.Count (b => b.type == BuildableType.Wall && b.gridX == x && b.gridY == y && b.gridZ == z);
 
 	static int Chests () =>
-		PlayerSystem.Singleton.createdObjects.Count (o => o.GetComponent<Chest> () != null && o.transform.position == new Vector3 (1, 1, 1.5f));
+		PlayerSystem.Singleton.createdObjects.Count (o => o.GetComponent<Chest> () != null && o.transform.position == new Vector3 (3, 1, 3));
 
 	static bool NetPlayerAt (Vector3 p) =>
 		GameObject.FindGameObjectsWithTag ("NetPlayer").Any (g => Vector3.Distance (g.transform.position, p) < 0.01f);

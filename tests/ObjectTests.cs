@@ -32,14 +32,25 @@ public class ObjectTests
 
 	static Item[] Floating () => GameObject.FindGameObjectsWithTag ("Items").Select (g => g.GetComponent<Item> ()).Where (i => i != null).ToArray ();
 
+	// the chain from an empty mug to a drink, through USE
 	[Fact]
 	public void PurifierTurnsSaltWaterIntoADrinkInThirtySeconds ()
 	{
 		NewMap ();
-		WaterPurifier wp = Place<WaterPurifier> (ItemType.WaterPurifier, new Vector3 (0, 0.5f, 2));
+		Game.Seconds (1);
+		Add (ItemType.WaterPurifier, 1);
+		Add (ItemType.EmptyMug, 1);
+		Game.Hold (ItemType.WaterPurifier);
+		Game.Use ();
+		WaterPurifier wp = Player.createdObjects [0].GetComponent<WaterPurifier> ();
 		Assert.False (Shown (wp.transform, "Fire"));
-
-		wp.startPurifier ();
+		// the mug is filled from the sea, then used on the purifier
+		Game.Hold (ItemType.EmptyMug);
+		Game.Use ();
+		Assert.Equal (ItemType.SaltWaterMug, Player.getActiveItem ());
+		Assert.Equal (0, Game.Count (ItemType.EmptyMug));
+		Game.Use ();
+		Assert.Equal (0, Game.Count (ItemType.SaltWaterMug));
 		Assert.True (Shown (wp.transform, "Fire"));
 		Game.Seconds (29.9f);
 		Assert.Equal (WaterPurifierState.Purifying, wp.state);
@@ -49,7 +60,6 @@ public class ObjectTests
 		Assert.False (wp.but.bIsHintOnly);
 		Assert.Equal ("Pickup drinkable water.", Label (wp.but));
 
-		Player.setActiveItem (ItemType.None, true);
 		MyButton3D button = wp.but;
 		button.MyOnClick ();
 		Game.Frames (1);
@@ -57,6 +67,9 @@ public class ObjectTests
 		Assert.Equal (ItemType.DrinkableWaterMug, Player.getActiveItem ());
 		Assert.Equal (WaterPurifierState.Empty, wp.state);
 		Assert.True (button == null);
+		PlayerLifeFunctionsSystem.Singleton.drink.set (10);
+		Game.Use ();
+		Assert.Equal (50, PlayerLifeFunctionsSystem.Singleton.drink.cur, 0);
 	}
 
 	[Fact]
@@ -94,15 +107,23 @@ public class ObjectTests
 		Assert.Equal (WaterPurifierState.Empty, wp.state);
 	}
 
+	// the chain from seeds to a felled tree, through USE
 	[Fact]
 	public void PalmGrowsAndFiveAxeHitsHarvestAndFellIt ()
 	{
 		NewMap ();
-		PalmBox pb = Place<PalmBox> (ItemType.PalmBox, new Vector3 (-1, 0.5f, 0));
+		Game.Seconds (1);
+		Add (ItemType.PalmBox, 1);
+		Add (ItemType.Seeds, 2);
+		Add (ItemType.Axe, 1);
+		Game.Hold (ItemType.PalmBox);
+		Game.Use ();
+		PalmBox pb = Player.createdObjects [0].GetComponent<PalmBox> ();
 		Transform palm = pb.transform.GetChild (0);
 		Assert.False (palm.gameObject.activeSelf);
-		UnityEngine.Random.InitState (1); // a grow of 210 s
-		pb.startGrowing ();
+		Game.Hold (ItemType.Seeds);
+		Game.Use ();
+		Assert.Equal (1, Game.Count (ItemType.Seeds));
 		Assert.True (palm.gameObject.activeSelf);
 		Game.Seconds (90);
 		Assert.Equal (PalmBoxState.Growing, pb.state);
@@ -111,10 +132,10 @@ public class ObjectTests
 		Assert.Equal (PalmBoxState.Ready, pb.state);
 		Assert.Equal (Vector3.one * 2, palm.localScale);
 
-		UnityEngine.Random.InitState (1); // one plank, four planks, leaves, five and four planks
+		Game.Hold (ItemType.Axe);
 		for (int hit = 1; hit <= 5; hit++) {
 			int planks = Game.Count (ItemType.Plank), leaves = Game.Count (ItemType.Leaves);
-			pb.onAxeHit ();
+			Game.Use ();
 			int p = Game.Count (ItemType.Plank) - planks, l = Game.Count (ItemType.Leaves) - leaves;
 			string end = hit < 5 ? " from the tree." : " from the tree, and you have destroyed the tree.";
 			if (p > 0) {
@@ -129,9 +150,12 @@ public class ObjectTests
 		}
 		Assert.False (palm.gameObject.activeSelf);
 
-		Assert.False (pb.applyDamage (150));
-		Assert.True (pb.applyDamage (50));
-		Game.Frames (1);
+		// then the axe damages the box: the fourth blow destroys it
+		Game.Use ();
+		Game.Use ();
+		Game.Use ();
+		Assert.Equal (50, pb.health);
+		Game.Use ();
 		Assert.True (pb == null);
 		Assert.Empty (Player.createdObjects);
 	}

@@ -98,6 +98,8 @@ namespace UnityEngine
         }
     }
 
+    public enum KeyCode { Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9 }
+
     public static class Input
     {
         static Touch[] touchList = new Touch[0];
@@ -108,13 +110,17 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && down[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && up[button];
         public static bool GetMouseButton(int button) => button >= 0 && button < 3 && held[button];
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         // Test and host hooks: the state stays as set until changed or Host.Reset.
         public static void SetTouches(params Touch[] list) { touchList = list ?? new Touch[0]; }
         public static void SetMouseButton(int button, bool isDown, bool isUp, bool isHeld) { down[button] = isDown; up[button] = isUp; held[button] = isHeld; }
+        public static void SetKeyDown(KeyCode key, bool isDown) { if (isDown) keysDown.Add(key); else keysDown.Remove(key); }
         internal static void Clear()
         {
             touchList = new Touch[0];
+            keysDown.Clear();
             Array.Clear(down); Array.Clear(up); Array.Clear(held);
         }
     }
