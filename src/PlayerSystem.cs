@@ -126,6 +126,9 @@ public class PlayerSystem : ISystem
 		if (t == ItemType.None || !ItemSystem.isItemUseable(t))
 			return;
 
+		if ((t == ItemType.Spear || t == ItemType.Axe || t == ItemType.Crowbar) && SharkAI.scareAway(PlayerMovement.Singleton.transform.position))
+			return;
+
 		if (t == ItemType.Hook)
 		{
 			throwHook(time);
