@@ -15,7 +15,7 @@ public class BuildSystem : ISystem
 	public List<Buildable> build = new List<Buildable>();
 
 	//the raft's extent in world units
-	public float minX, maxX, minZ;
+	public float minX, maxX, minZ, maxZ;
 
 	int selectedType = 0;
 	int selectedRot = 0;
@@ -83,17 +83,19 @@ public class BuildSystem : ISystem
 	{
 		if (build.Count == 0)
 		{
-			minX = maxX = minZ = 0;
+			minX = maxX = minZ = maxZ = 0;
 			return;
 		}
 		minX = float.MaxValue;
 		maxX = float.MinValue;
 		minZ = float.MaxValue;
+		maxZ = float.MinValue;
 		foreach (Buildable b in build)
 		{
 			minX = Mathf.Min(minX, (b.gridX - 0.5f) * CellSize);
 			maxX = Mathf.Max(maxX, (b.gridX + 0.5f) * CellSize);
 			minZ = Mathf.Min(minZ, (b.gridZ - 0.5f) * CellSize);
+			maxZ = Mathf.Max(maxZ, (b.gridZ + 0.5f) * CellSize);
 		}
 	}
 

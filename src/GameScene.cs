@@ -167,7 +167,13 @@ public static class GameScene
 		ArrayController arrows = new GameObject ("ArrayControlSystem").AddComponent<ArrayController> ();
 		arrows.transform.SetParent (canvas, false);
 		ui.ArrayControlSystem = arrows.gameObject;
-		fill (ui, canvas);
+		// The UI sets the day's reward itself, on an unclaimed day
+		fill (ui, canvas, "TodayDailyRewardItem");
+		// The windows that the UI opens itself start closed, as the scene file holds them
+		foreach (GameObject window in new[] { ui.RevokeDeathWindow, ui.SleepingWindow, ui.Window_GoldPurchables, ui.DailyRewardWindow,
+			ui.PremiumMapWindow, ui.ImagePreviewWin, ui.CredtisWindow, ui.Window_GameRating, ui.FBInviteFriendsOfferWindow,
+			ui.SteeringInfoScreen, ui.MapLoadingScreen })
+			window.SetActive (false);
 
 		UIInventory inventory = new GameObject ("UIInventory").AddComponent<UIInventory> ();
 		inventory.transform.SetParent (canvas, false);
@@ -186,6 +192,9 @@ public static class GameScene
 		row.TxtPlayers = text ("TxtPlayers", row.transform);
 		multiplayer.UIServerItem = row.gameObject;
 		fill (multiplayer, multiplayer.transform);
+		foreach (GameObject window in new[] { multiplayer.MultiplayerWindow, multiplayer.MultiplayerWaitingWindow,
+			multiplayer.MultiplayerConnectionWindow, multiplayer.ChangeNameWindow, multiplayer.CreateRoomUI, multiplayer.PasswordWindow })
+			window.SetActive (false);
 
 		UINewItemQueue queue = new GameObject ("NewItemQueue").AddComponent<UINewItemQueue> ();
 		queue.transform.SetParent (canvas, false);
@@ -239,11 +248,13 @@ public static class GameScene
 	}
 
 	// Every public field of an engine type left unset gets a plain object of its own, named after
-	// the field; unset arrays become empty
-	static void fill (Component c, Transform parent)
+	// the field, but for those named in skip; unset arrays become empty
+	static void fill (Component c, Transform parent, params string[] skip)
 	{
 		foreach (FieldInfo f in c.GetType ().GetFields (BindingFlags.Public | BindingFlags.Instance)) {
 			Type t = f.FieldType;
+			if (Array.IndexOf (skip, f.Name) >= 0)
+				continue;
 			if (t.IsArray) {
 				if (f.GetValue (c) == null)
 					f.SetValue (c, Array.CreateInstance (t.GetElementType (), 0));

@@ -12,6 +12,9 @@ public class IAPManager : MonoBehaviour, IStoreListener
 	public static readonly int[] GoldPackSizes = { 50, 120, 250, 550, 1200, 2500, 6500, 14000 };
 
 	const string GoldPackPrefix = "rft.gold_pack_";
+	const string PremiumMapPrefix = "rft.premium_map_";
+	// rft.premium_map_1 .. 3, in the order UIGamePlayMain.MapAnticheat names them
+	static readonly string[] PremiumMaps = { "Premium_Big_Villa", "Premium_Raft_House", "Premium_Cozy_Home" };
 	const string RemoveAdsId = "rft.remove__ads";
 
 	IStoreController controller;
@@ -23,7 +26,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		for (int i = 1; i <= GoldPackSizes.Length; i++)
 			builder.AddProduct (GoldPackPrefix + i, ProductType.Consumable);
 		for (int i = 1; i <= 3; i++)
-			builder.AddProduct ("rft.premium_map_" + i, ProductType.NonConsumable);
+			builder.AddProduct (PremiumMapPrefix + i, ProductType.NonConsumable);
 		builder.AddProduct (RemoveAdsId, ProductType.NonConsumable);
 		UnityPurchasing.Initialize (this, builder);
 	}
@@ -71,6 +74,9 @@ public class IAPManager : MonoBehaviour, IStoreListener
 			UIGamePlayMain.Singleton.checkAndHideRemoveAdsBtn ();
 		} else if (id.StartsWith (GoldPackPrefix, StringComparison.Ordinal)) {
 			Main.GiveGold (GoldPackSizes [int.Parse (id.Substring (GoldPackPrefix.Length)) - 1]);
+		} else if (id.StartsWith (PremiumMapPrefix, StringComparison.Ordinal)) {
+			// the key MapAnticheat reads before the map loads
+			PlayerPrefs.SetInt (Main.GetMD5Hash (PremiumMaps [int.Parse (id.Substring (PremiumMapPrefix.Length)) - 1] + "_i256"), 1);
 		}
 		UIGamePlayMain.Singleton.API_ShowNotification ("Purchase completed!");
 		return PurchaseProcessingResult.Complete;

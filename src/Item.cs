@@ -8,7 +8,15 @@ public class Item : MonoBehaviour
 	void Update()
 	{
 		//drift with the water current computed by ItemSystem
-		if (ItemSystem.Singleton != null)
-			transform.position += ItemSystem.Singleton.cd;
+		if (ItemSystem.Singleton == null)
+			return;
+		transform.position += ItemSystem.Singleton.cd;
+
+		//an item that has drifted well past the raft is gone
+		if (transform.position.z > BuildSystem.Singleton.maxZ + 50)
+		{
+			ItemSystem.Singleton.removeItemFromList(gameObject);
+			Destroy(gameObject);
+		}
 	}
 }

@@ -207,8 +207,6 @@ public class PlayerLifeFunctionsSystem : ISystem {
         // order of priority, with shark first.
         if (health.isZero()) {
 
-            // Shark is kept as the reason until Die resets it, so a later death from starving
-            // could still be reported as a shark kill.
             if (deathReason == DeathReason.Shark) {
                 lastDeadReason = "You’ve been killed by a shark!";
                 ScoreSystem.ReportFinishedAchievment(GameAchievment.GetKilledByShark);
@@ -224,6 +222,9 @@ public class PlayerLifeFunctionsSystem : ISystem {
             }
 
             UIGamePlayMain.Singleton.OnPreKilled();
+        } else {
+            // A new life, as after a revive, starts with no death reason.
+            deathReason = DeathReason.Bad;
         }
     }
     

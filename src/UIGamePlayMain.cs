@@ -1073,6 +1073,8 @@ public class UIGamePlayMain : IUIController
             // Going from 0 to 100 shows 20, 36, 49 and so on. CeilToInt keeps a rising count from
             // showing less than it has already reached.
             actualGold = Mathf.Lerp(actualGold, goldAmount,0.2f);
+            // The last half gold is skipped, so a float step above the gold never shows as one more.
+            if (Mathf.Abs(actualGold - goldAmount) < 0.5f) actualGold = goldAmount;
             GoldAmountLabel.text = Mathf.CeilToInt(actualGold).ToString() + " Gold";
         }
         else
@@ -1474,6 +1476,11 @@ public class UIGamePlayMain : IUIController
 
     public void PlaySelectedMap()
     {
+        if (!MapAnticheat(selectedLocalMap))
+        {
+            API_ShowNotification("Buy this premium map to play it!");
+            return;
+        }
         API_LoadMapNice(selectedLocalMap);
     }
     public void ShowLocalMaps()

@@ -22,8 +22,10 @@ public class GoldTests
 
 		Assert.False (Main.TryTakeGold (121));
 		Assert.Equal ("Not enough gold!", Game.Notification);
-		Assert.True (Main.TryTakeGold (120));
-		Assert.Equal (0, DataSystem.API_GetGold ());
+		Assert.True (Main.TryTakeGold (20));
+		Assert.Equal (100, DataSystem.API_GetGold ());
+		Game.Seconds (5);
+		Assert.Equal ("100 Gold", Game.UI.GoldAmountLabel.text);
 
 		Social.Reported.Clear ();
 		Main.GiveGold (0);
@@ -36,6 +38,7 @@ public class GoldTests
 		Game.Start ();
 		Game.CreateMap ("Bay");
 		Game.UI.OpenGoldPurchables ();
+		Game.Frames (1);
 		Assert.True (Game.UI.IsAnyImportantWindowOpen ());
 		Transform shop = Game.UI.Window_GoldPurchables.transform;
 		Assert.Equal (10, shop.childCount);
@@ -107,6 +110,17 @@ public class GoldTests
 		Game.UI.Clicked_BuyRemoveAds ();
 		Assert.True (UIGamePlayMain.AreAdsRemoved ());
 		Assert.False (Game.UI.HideWhenNoAds [0].activeSelf);
+
+		// a premium map plays only once bought
+		Game.CreateMap ("Premium_Big_Villa");
+		Game.CreateMap ("Bay");
+		Game.Click (ButtonType.LoadMap, "Premium_Big_Villa");
+		Game.UI.PlaySelectedMap ();
+		Assert.Equal ("Buy this premium map to play it!", Game.Notification);
+		Assert.Equal ("Bay", MapSystem.curMapID);
+		MainSystem.Singleton.BuyIap (Game.UI.transform.Find ("Store/PremiumMap1").GetComponent<PurchableItem> ());
+		Game.UI.PlaySelectedMap ();
+		Assert.Equal ("Premium_Big_Villa", MapSystem.curMapID);
 	}
 }
 
@@ -160,6 +174,8 @@ public class AdTests
 		Assert.False (Game.UI.ClaimRwrd.interactable);
 		Assert.True (Game.UI.DailyRewards [0].Checkmark.activeSelf);
 		Assert.True (Game.UI.DailyRewards [1].Checkmark.activeSelf);
+		Game.Restart ();
+		Assert.Null (Game.UI.TodayDailyRewardItem);
 
 		// the next day offers day 2; after day 5 the cycle starts again
 		Main.SetRewardMonthDay (0);

@@ -13,6 +13,8 @@ public class MenuTests
 		Assert.True (Game.UI.WindowMain.activeSelf);
 		Assert.False (Game.UI.Hud.activeSelf);
 		Assert.False (PlayerMovement.Singleton.gameObject.activeSelf);
+		Assert.All (new[] { Game.UI.RevokeDeathWindow, Game.UI.Window_GoldPurchables, Game.UI.MapLoadingScreen, UIMultiplayer.Singleton.MultiplayerWindow },
+			w => Assert.False (w.activeSelf));
 		Assert.Equal ("42 Gold", Game.UI.GoldAmountLabel.text);
 		Assert.Equal ("DAY 1", Game.UI.DailyRewards [0].TxtDay.text);
 		Assert.Equal ("2 C", Game.UI.DailyRewards [0].TxtAmount.text);

@@ -158,7 +158,8 @@ public class MultiplayerTests
 			Host.Quit ();
 			Assert.Equal (files, Directory.GetFiles (Game.DataDir));
 			Assert.Equal (save, File.ReadAllBytes (Path.Combine (Game.DataDir, "Cove.sav")));
-			Until (() => room.Playing == 0);
+			// the room goes with its last player
+			Until (() => server.Rooms.Length == 0);
 		} finally {
 			server.Stop ();
 		}

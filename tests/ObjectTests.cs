@@ -224,6 +224,10 @@ public class ObjectTests
 		}
 		Assert.True (seen.Count > 15);
 		Assert.Equal (z + 15, start [0].transform.position.z, 2);
+		// those that have drifted 50 past the raft are gone
+		Game.Seconds (60);
+		Assert.Contains (start, i => i == null);
+		Assert.All (Floating (), i => Assert.True (i.transform.position.z <= raft.maxZ + 50));
 	}
 
 	[Fact]

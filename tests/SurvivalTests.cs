@@ -66,10 +66,11 @@ public class SurvivalTests
 		Game.Start ();
 		Game.CreateMap ("Bay");
 		InventorySystem.Singleton.addItem (ItemType.Plank, 5);
-		Life.health.set (0);
+		for (int i = 0; i < 5; i++)
+			Life.onSharkDamage ();
 		Life.food.set (10);
 		Game.Frames (1);
-		Assert.Equal ("YOU’VE DIED DUE TO DISEASES!", Game.UI.RevokeWindowDeathReason.text);
+		Assert.Equal ("YOU’VE BEEN KILLED BY A SHARK!", Game.UI.RevokeWindowDeathReason.text);
 
 		Advertisement.NextResult = ShowResult.Skipped;
 		Game.UI.OnRevokeDeath_Response_Yes ();
@@ -86,6 +87,12 @@ public class SurvivalTests
 		Assert.Equal (50, Life.health.cur);
 		Assert.Equal (30, Life.food.cur);
 		Assert.Equal ("rewardedVideo", Advertisement.ShownPlacements [0]);
+
+		// the new life no longer blames the shark
+		Game.Frames (1);
+		Life.health.set (0);
+		Game.Frames (1);
+		Assert.Equal ("YOU’VE DIED DUE TO DISEASES!", Game.UI.RevokeWindowDeathReason.text);
 	}
 
 	[Fact]

@@ -20,6 +20,7 @@ public class Room {
 	const uint Closing = 4284039751;
 
 	public readonly string Name, Pass;
+	readonly Server server;
 	public readonly int PortTCP, PortUDP;
 	public volatile byte[] Map;
 	readonly TcpListener listener;
@@ -40,6 +41,7 @@ public class Room {
 	public bool PassOk(string pass) => Pass.Length == 0 || Pass == pass;
 
 	internal Room(Server server, string name, string pass) {
+		this.server = server;
 		Name = name;
 		Pass = pass;
 		listener = server.Listen(0, HandleMap);
@@ -102,6 +104,8 @@ public class Room {
 		lock (clients) {
 			if (data.Length == 16 && Enumerable.Range(0, 4).All(i => BitConverter.ToUInt32(data, i * 4) == Closing)) {
 				clients.Remove(ep); // frees the slot
+				if (clients.Count == 0)
+					server.Remove(this); // the room goes with its last player
 				return 0;
 			}
 			BinaryReader br = new BinaryReader(new MemoryStream(data));

@@ -41,6 +41,11 @@ public class Server {
 		}
 	}
 
+	internal void Remove(Room room) {
+		lock (rooms) rooms.Remove(room);
+		room.Stop();
+	}
+
 	public Room[] Rooms {
 		get { lock (rooms) return rooms.ToArray(); }
 	}
