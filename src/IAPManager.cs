@@ -56,11 +56,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
 		this.extensions = extensions;
 	}
 
-	public void OnInitializeFailed (InitializationFailureReason error)
-	{
-		Debug.Log ("IAPManager: store failed to start: " + error);
-	}
-
 	public void OnPurchaseFailed (Product product, PurchaseFailureReason reason)
 	{
 		UIGamePlayMain.Singleton.API_ShowNotification ("Purchase failed: " + reason + ".");

@@ -76,6 +76,9 @@ static class Game
 
 	public static int Count (ItemType t) => InventorySystem.Singleton.getItemCount (t);
 
+	// The heading in degrees, 0 to 360
+	public static float Yaw (Transform t) => (float)((Math.Atan2 (t.forward.x, t.forward.z) * 180 / Math.PI + 360) % 360);
+
 	public static ItemType Hand => PlayerSystem.Singleton.getActiveItem ();
 
 	// A click on the quick slot that shows the item

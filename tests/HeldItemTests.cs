@@ -87,7 +87,7 @@ public class HeldItemTests
 		GameObject table = PlayerSystem.Singleton.createdObjects.Single ();
 		Assert.Equal (ItemType.Table, ItemSystem.findItemTypeForObject (table));
 		Assert.True (Vector3.Distance (new Vector3 (0, 0.1f, 1.5f), table.transform.position) < 0.01f);
-		Assert.Equal (90, table.transform.eulerAngles.y, 1);
+		Assert.Equal (90, Game.Yaw (table.transform), 1);
 		Assert.Equal (0, Game.Count (ItemType.Table));
 		Assert.Equal (ItemType.None, Game.Hand);
 

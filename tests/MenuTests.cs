@@ -114,12 +114,12 @@ public class MenuTests
 		Assert.False (CoreGameplay.Singleton.IsUsingGUIScaleFirstTime ());
 		Assert.Equal (new Vector2 (800, 600), Game.UI.CanvasScalerForCanvas1.referenceResolution);
 
-		PlayerPrefs.DeleteKey ("gui_scale_set");
+		PlayerPrefs.SetInt ("gui_scale_set", 0);
 		Game.Restart ();
 		Assert.False (CoreGameplay.Singleton.bIsPlayingFirstTime);
 		Assert.StartsWith ("Would you like to change your GUI scale?", Game.Notification);
 
-		PlayerPrefs.DeleteKey ("gui_scale_set");
+		PlayerPrefs.SetInt ("gui_scale_set", 0);
 		Host.Reset ();
 		SystemInfo.deviceModel = "iPad8,1";
 		ItemSystem.ItemInfos.Clear ();

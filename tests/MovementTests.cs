@@ -27,9 +27,9 @@ public class MovementTests
 
 	static void PressScreen ()
 	{
-		Input.SetMouseButton (0, true, false, true);
+		Input.SetMouseButton (0, true, false);
 		Game.UI.OnPointerDownSafe ();
-		Input.SetMouseButton (0, false, false, true);
+		Input.SetMouseButton (0, false, false);
 	}
 
 	static void At (float x, float y, float z)
@@ -61,8 +61,8 @@ public class MovementTests
 		Input.SetTouches (T (1, 300, 350, TouchPhase.Stationary), T (2, 1003, 300, TouchPhase.Stationary));
 		Game.Seconds (1);
 		Assert.Equal (5, PlayerMovement.Singleton.getRotX (), 3); // 3 px * 1/30 s * 50
-		Assert.Equal (5, Body.eulerAngles.y, 1);
-		Assert.Equal (5, Camera.main.transform.eulerAngles.y, 1);
+		Assert.Equal (5, Game.Yaw (Body), 1);
+		Assert.Equal (5, Game.Yaw (Camera.main.transform), 1);
 		// a 50 px drag is half the stick: half of 2.8 per second
 		Assert.Equal (1.4f * 31 / 30, new Vector2 (Body.position.x, Body.position.z).magnitude, 2);
 		Assert.True (Body.position.x > 0.02f);
@@ -82,7 +82,7 @@ public class MovementTests
 	public void TouchesCountOnlyWhilePressedAndNotOnTheJumpButton ()
 	{
 		Play (0);
-		Input.SetMouseButton (1, true, false, true);
+		Input.SetMouseButton (1, true, false);
 		Game.UI.OnPointerDownSafe ();
 		Input.SetTouches (T (1, 300, 300, TouchPhase.Began));
 		Game.Frames (1);
@@ -103,7 +103,7 @@ public class MovementTests
 		Input.SetTouches (T (2, 300, 400, TouchPhase.Moved));
 		Game.Frames (3);
 		Assert.True (PlayerMovement.Singleton.movePad.enabled);
-		Input.SetMouseButton (0, false, true, false);
+		Input.SetMouseButton (0, false, true);
 		Game.UI.OnPointerUpSafe ();
 		Game.Frames (1);
 		float z = Body.position.z;
@@ -138,7 +138,7 @@ public class MovementTests
 		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (-6, 0) });
 		Game.Seconds (2);
 		Assert.Equal (-10, PlayerMovement.Singleton.getRotX (), 3);
-		Assert.Equal (350, Body.eulerAngles.y, 1);
+		Assert.Equal (350, Game.Yaw (Body), 1);
 		Assert.True (Body.position.x < -0.05f);
 
 		// the raft's side stops a swimmer, and a jump takes him back on board

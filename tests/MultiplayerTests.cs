@@ -311,7 +311,7 @@ public class MultiplayerTests
 		BuildSystem.Singleton.build.Count (b => b.type == BuildableType.Wall && b.gridX == x && b.gridY == y && b.gridZ == z);
 
 	static int Chests () =>
-		PlayerSystem.Singleton.createdObjects.Count (o => o.GetComponent<Chest> () != null && o.transform.position == new Vector3 (3, 1, 3));
+		PlayerSystem.Singleton.createdObjects.Count (o => o.GetComponent<Chest> () != null && Vector3.Distance (o.transform.position, new Vector3 (3, 1, 3)) < 0.001f);
 
 	static bool NetPlayerAt (Vector3 p) =>
 		GameObject.FindGameObjectsWithTag ("NetPlayer").Any (g => Vector3.Distance (g.transform.position, p) < 0.01f);

@@ -10,14 +10,12 @@ namespace Facebook.Unity
     {
         bool Cancelled { get; }
         string Error { get; }
-        string RawResult { get; }
     }
 
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface IShareResult : IResult { }
 
     public interface IAppRequestResult : IResult
     {
-        string RequestID { get; }
         IEnumerable<string> To { get; }
     }
 
@@ -26,9 +24,6 @@ namespace Facebook.Unity
     {
         public bool Cancelled { get; set; } = true;
         public string Error { get; set; }
-        public string RawResult { get; set; } = "";
-        public string PostId { get; set; }
-        public string RequestID { get; set; }
         public IEnumerable<string> To { get; set; }
     }
 

@@ -58,7 +58,6 @@ namespace UnityEngine
             RenderSettings.Reset();
             Application.Reset();
             Social.Reported.Clear();
-            SceneManagement.SceneManager.LoadRequests.Clear();
             Advertisements.Advertisement.Reset();
             Purchasing.UnityPurchasing.AnswerPaidForTests = false;
             PlayerPrefs.Load();
@@ -79,8 +78,7 @@ namespace UnityEngine
                 {
                     if (b.destroyed || !b.live || b.started) continue;
                     b.started = true; any = true;
-                    object r = Call(b, "Start", null);
-                    if (r is IEnumerator e) StartCoroutine(b, e);
+                    Call(b, "Start", null);
                 }
                 if (!any) break;
             }
@@ -138,7 +136,7 @@ namespace UnityEngine
             Debug.LogException(e);
         }
 
-        internal static void SendMessage(GameObject g, string name, object value, bool hasValue)
+        internal static void SendMessage(GameObject g, string name)
         {
             if (!g.activeInHierarchy) return;
             bool found = false;
@@ -147,7 +145,7 @@ namespace UnityEngine
                 MethodInfo m = FindMethod(c.GetType(), name);
                 if (m == null) continue;
                 found = true;
-                Invoke(c, m, hasValue ? new[] { value } : null);
+                Invoke(c, m, null);
             }
             if (!found) Debug.LogError("SendMessage " + name + " has no receiver!");
         }
@@ -327,9 +325,6 @@ namespace UnityEngine
             invokes.RemoveAll(i => i.dead);
         }
 
-        internal static bool IsInvoking(MonoBehaviour b, string name) =>
-            invokes.Exists(i => !i.dead && i.b == (object)b && (name == null || i.name == name));
-
         // Fires every due invoke in order of due time (ties in the order they were made).
         static void RunInvokes()
         {
@@ -350,9 +345,8 @@ namespace UnityEngine
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator routine)
         {
-            var c = new Coroutine { owner = b };
+            var c = new Coroutine { owner = b, routine = routine };
             if (routine == null) { c.done = true; return c; }
-            c.stack.Push(routine);
             Step(c);
             if (!c.done) coroutines.Add(c);
             return c;
@@ -366,20 +360,8 @@ namespace UnityEngine
         static void Step(Coroutine c)
         {
             c.lastFrame = Time.frameCount;
-            while (c.stack.Count > 0)
-            {
-                IEnumerator top = c.stack.Peek();
-                bool more;
-                try { more = top.MoveNext(); }
-                catch (Exception e) { Report(e); break; }
-                if (!more) { c.stack.Pop(); continue; }
-                object y = top.Current;
-                if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
-                c.wait = y;
-                if (y is WaitForSeconds w) c.resumeAt = Time.time + w.seconds;
-                return;
-            }
-            c.done = true;
+            try { c.done = !c.routine.MoveNext(); }
+            catch (Exception e) { Report(e); c.done = true; }
         }
 
         static void RunCoroutines()
@@ -388,8 +370,6 @@ namespace UnityEngine
             {
                 if (c.done || c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.done = true; continue; }
                 if (c.lastFrame == Time.frameCount) continue;
-                if (c.wait is WaitForSeconds && Time.time < c.resumeAt) continue;
-                if (c.wait is Coroutine other && !other.done) continue;
                 Step(c);
             }
             coroutines.RemoveAll(c => c.done);
@@ -399,7 +379,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
@@ -410,7 +389,6 @@ namespace UnityEngine
         internal static void Advance(float seconds)
         {
             frameCount++;
-            unscaledDeltaTime = seconds;
             deltaTime = seconds * scale;
             time += deltaTime;
             realtimeSinceStartup += seconds;
@@ -418,7 +396,7 @@ namespace UnityEngine
 
         internal static void ResetClock()
         {
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
+            deltaTime = time = realtimeSinceStartup = 0;
             frameCount = 0; scale = 1f;
         }
     }
@@ -426,7 +404,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }

@@ -52,7 +52,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public int layer;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -96,18 +95,7 @@ namespace UnityEngine
             foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
             return null;
         }
-        // Depth first, this object included; inactive objects are skipped unless asked for.
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            if (!includeInactive && !activeInHierarchy) return default;
-            foreach (Component c in components) if (c is T x) return x;
-            foreach (Transform ch in transform.children)
-                if (ch.gameObject.GetComponentInChildren<T>(includeInactive) is T found) return found;
-            return default;
-        }
-
-        public void SendMessage(string methodName) => Host.SendMessage(this, methodName, null, false);
-        public void SendMessage(string methodName, object value) => Host.SendMessage(this, methodName, value, true);
+        public void SendMessage(string methodName) => Host.SendMessage(this, methodName);
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
@@ -125,10 +113,6 @@ namespace UnityEngine
         public override string name { get => go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -143,13 +127,10 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal object wait;
-        internal float resumeAt;
+        internal IEnumerator routine;
         internal int lastFrame = -1;
         internal bool done;
     }
@@ -158,12 +139,8 @@ namespace UnityEngine
     {
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Host.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Host.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Host.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Host.IsInvoking(this, methodName);
-        public bool IsInvoking() => Host.IsInvoking(this, null);
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Host.StopCoroutines(this);
     }
 
     public class Transform : Component, IEnumerable
@@ -209,7 +186,6 @@ namespace UnityEngine
             return cur;
         }
         public Transform FindChild(string n) => Find(n);
-        public int GetSiblingIndex() => parentT != null ? parentT.children.IndexOf(this) : 0;
         public void SetSiblingIndex(int index)
         {
             if (parentT == null) return;
@@ -235,7 +211,6 @@ namespace UnityEngine
             get => parentT == null ? localRotation : parentT.rotation * localRotation;
             set => localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;

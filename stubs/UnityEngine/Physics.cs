@@ -54,11 +54,11 @@ namespace UnityEngine
         }
     }
 
-    public class Collider : Component
+    public abstract class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public abstract Bounds bounds { get; }
         public Rigidbody attachedRigidbody
         {
             get
@@ -147,25 +147,18 @@ namespace UnityEngine
         public bool isKinematic;
     }
 
-    public class Collision
-    {
-        public Collider collider { get; set; }
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
-    }
+    public class Collision { }
 
     public class ControllerColliderHit
     {
-        GameObject go;
         public Collider collider { get; set; }
-        public GameObject gameObject { get => go ?? (collider != null ? collider.gameObject : null); set => go = value; }
-        public Vector3 point { get; set; }
+        public GameObject gameObject => collider.gameObject;
         public Vector3 normal { get; set; }
         public Vector3 moveDirection { get; set; }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Bounds localBounds;
         public Bounds bounds => Collider.World(transform, localBounds);
     }

@@ -79,9 +79,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
         public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
-        public static bool HasKey(string key) { lock (sync) return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (sync) Values.Remove(key); Save(); }
-        public static void DeleteAll() { lock (sync) Values.Clear(); Save(); }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -103,25 +100,23 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] touchList = new Touch[0];
-        static readonly bool[] down = new bool[3], up = new bool[3], held = new bool[3];
+        static readonly bool[] down = new bool[3], up = new bool[3];
         public static int touchCount => touchList.Length;
         public static Touch[] touches => (Touch[])touchList.Clone();
-        public static Touch GetTouch(int index) => touchList[index];
         public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && down[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && up[button];
-        public static bool GetMouseButton(int button) => button >= 0 && button < 3 && held[button];
         static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
 
         // Test and host hooks: the state stays as set until changed or Host.Reset.
         public static void SetTouches(params Touch[] list) { touchList = list ?? new Touch[0]; }
-        public static void SetMouseButton(int button, bool isDown, bool isUp, bool isHeld) { down[button] = isDown; up[button] = isUp; held[button] = isHeld; }
+        public static void SetMouseButton(int button, bool isDown, bool isUp) { down[button] = isDown; up[button] = isUp; }
         public static void SetKeyDown(KeyCode key, bool isDown) { if (isDown) keysDown.Add(key); else keysDown.Remove(key); }
         internal static void Clear()
         {
             touchList = new Touch[0];
             keysDown.Clear();
-            Array.Clear(down); Array.Clear(up); Array.Clear(held);
+            Array.Clear(down); Array.Clear(up);
         }
     }
 
@@ -155,7 +150,7 @@ namespace UnityEngine
         static RenderSettings() => Reset();
     }
 
-    public class AsyncOperation : YieldInstruction { public bool isDone => true; }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {
@@ -178,10 +173,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public static class SceneManager
-    {
-        public static readonly List<string> LoadRequests = new List<string>();
-        public static void LoadScene(string sceneName) { Debug.Log("LoadScene: " + sceneName); LoadRequests.Add(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex.ToString(CultureInfo.InvariantCulture));
-    }
+    // Only the namespace is used, by a using of the game's
+    public static class SceneManager { }
 }

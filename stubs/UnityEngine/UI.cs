@@ -7,7 +7,7 @@ namespace UnityEngine.EventSystems
     public class BaseEventData { }
     public class PointerEventData : BaseEventData
     {
-        public Vector2 position, delta, pressPosition;
+        public Vector2 position, delta;
     }
 }
 
@@ -30,12 +30,10 @@ namespace UnityEngine.UI
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : Graphic
     {
-        public Sprite sprite;
         public float fillAmount = 1f;
     }
 
@@ -62,7 +60,6 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public OptionData() { }
             public OptionData(string text) { this.text = text; }
         }
 
