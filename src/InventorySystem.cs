@@ -50,14 +50,14 @@ public class InventorySystem : ISystem
 	//writes the inventory as text, one "Name xN" line per held item
 	public void onInventoryModified()
 	{
+		List<ItemType> types = new List<ItemType>(items.Keys);
+		types.Sort();
 		if (UIInventory.Singleton != null)
-			UIInventory.Singleton.RefreshQuickInventory();
+			UIInventory.Singleton.RefreshQuickInventory(types);
 
 		if (UIGamePlayMain.Singleton == null)
 			return;
 
-		List<ItemType> types = new List<ItemType>(items.Keys);
-		types.Sort();
 		StringBuilder sb = new StringBuilder();
 		foreach (ItemType t in types)
 		{

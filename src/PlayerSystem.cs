@@ -249,18 +249,23 @@ public class PlayerSystem : ISystem
 	//the nearest placed object with a T within reach of the player
 	T placedInReach<T>() where T : Component
 	{
-		T best = null;
-		float bestDist = reach;
+		GameObject go = nearestPlaced(PlayerMovement.Singleton.transform.position, reach, o => o.GetComponent<T>() != null);
+		return go != null ? go.GetComponent<T>() : null;
+	}
+
+	//the nearest placed object closer than maxDist to pos that match accepts
+	GameObject nearestPlaced(Vector3 pos, float maxDist, System.Predicate<GameObject> match)
+	{
+		GameObject best = null;
 		foreach (GameObject go in createdObjects)
 		{
-			T c = go != null ? go.GetComponent<T>() : null;
-			if (c == null)
+			if (go == null || !match(go))
 				continue;
-			float d = Vector3.Distance(go.transform.position, PlayerMovement.Singleton.transform.position);
-			if (d < bestDist)
+			float d = Vector3.Distance(go.transform.position, pos);
+			if (d < maxDist)
 			{
-				bestDist = d;
-				best = c;
+				maxDist = d;
+				best = go;
 			}
 		}
 		return best;
@@ -278,19 +283,7 @@ public class PlayerSystem : ISystem
 	public void destroyObjectOfTypeAt(ItemType t, float x, float y, float z)
 	{
 		Vector3 pos = new Vector3(x, y, z);
-		GameObject best = null;
-		float bestDist = 0.5f;
-		foreach (GameObject go in createdObjects)
-		{
-			if (go == null || ItemSystem.findItemTypeForObject(go) != t)
-				continue;
-			float d = Vector3.Distance(go.transform.position, pos);
-			if (d < bestDist)
-			{
-				bestDist = d;
-				best = go;
-			}
-		}
+		GameObject best = nearestPlaced(pos, 0.5f, go => ItemSystem.findItemTypeForObject(go) == t);
 		if (best == null)
 		{
 			Debug.Log("destroyObjectOfTypeAt: no " + t + " at " + pos);

@@ -26,12 +26,10 @@ public class UIInventory : IUIController
 		}
 	}
 
-	//the slots show, in order, the useable items that the inventory holds
-	public void RefreshQuickInventory()
+	//the slots show, in order, the useable items of the inventory's sorted types
+	public void RefreshQuickInventory(List<ItemType> types)
 	{
 		API_ResetUIQuickInventory();
-		List<ItemType> types = new List<ItemType>(InventorySystem.Singleton.items.Keys);
-		types.Sort();
 		int i = 0;
 		foreach (ItemType t in types)
 		{

@@ -102,13 +102,14 @@ namespace UnityEngine
             float foot = from.y - height / 2;
             Collider ground = null;
             float top = float.NegativeInfinity;
-            foreach (Collider c in Colliders())
+            var all = new List<Collider>(Physics.Colliders());
+            foreach (Collider c in all)
             {
                 Bounds b = c.bounds;
                 if (c.isTrigger || c == this || b.min.y > from.y + height / 2) continue;
                 if (b.max.y > foot + stepOffset && Over(b, to)) { to.x = from.x; to.z = from.z; break; }
             }
-            foreach (Collider c in Colliders())
+            foreach (Collider c in all)
             {
                 Bounds b = c.bounds;
                 if (!c.isTrigger && c != this && b.max.y <= foot + stepOffset && b.max.y > top && Over(b, to)) { top = b.max.y; ground = c; }
@@ -121,7 +122,7 @@ namespace UnityEngine
                 Send("OnControllerColliderHit", new ControllerColliderHit { collider = ground, normal = Vector3.up, moveDirection = motion.normalized });
 
             Bounds me = bounds;
-            foreach (Collider c in Colliders())
+            foreach (Collider c in all)
                 if (c.isTrigger && Overlap(me, c.bounds) && inside.Add(c)) Send("OnTriggerEnter", c);
             // a trigger destroyed while the controller is inside it sends nothing
             foreach (Collider c in new List<Collider>(inside))
@@ -132,7 +133,6 @@ namespace UnityEngine
         static bool Over(Bounds b, Vector3 p) => p.x >= b.min.x && p.x <= b.max.x && p.z >= b.min.z && p.z <= b.max.z;
         static bool Overlap(Bounds a, Bounds b) =>
             a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
-        static IEnumerable<Collider> Colliders() => Physics.Colliders();
 
         void Send(string message, object value)
         {
