@@ -1417,7 +1417,7 @@ public class UIGamePlayMain : IUIController
 
         // The time is recorded whatever the result, so a skipped or failed video also starts the
         // wait.
-        lastRewardedAdTime = Time.time;
+        lastRewardedAdTime = Time.realtimeSinceStartup;
         switch (result)
         {
             case ShowResult.Finished:
@@ -1654,9 +1654,8 @@ public class UIGamePlayMain : IUIController
                 case PurchaseForGold.DisableSharkAttackPlayer:
                     {
                         CoreGameplay.Singleton.IsSharkAttackPlayerDisabled = true;
-                        // Shark protection lasts 60 seconds. A second purchase inside that window
-                        // adds another Invoke, and the earlier one still ends the protection on
-                        // its own schedule.
+                        // Shark protection lasts 60 seconds.
+                        CancelInvoke("BackupSharkAttackTime_Player");
                         Invoke("BackupSharkAttackTime_Player", 60);
                         break;
                     }
@@ -1664,6 +1663,7 @@ public class UIGamePlayMain : IUIController
                 case PurchaseForGold.DisableSharkAttackRaft:
                     {
                         CoreGameplay.Singleton.IsSharkAttackRaftDisabled = true;
+                        CancelInvoke("BackupSharkAttackTime_Raft");
                         Invoke("BackupSharkAttackTime_Raft", 60);
 
                         break;
@@ -2113,7 +2113,7 @@ public class UIGamePlayMain : IUIController
 
     public void RewardAd_Callback_Sleeping(ShowResult result)
     {
-        lastRewardedAdTime = Time.time;
+        lastRewardedAdTime = Time.realtimeSinceStartup;
         switch (result)
         {
             case ShowResult.Finished:

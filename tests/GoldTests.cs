@@ -66,10 +66,17 @@ public class GoldTests
 		Assert.True (CoreGameplay.Singleton.IsSharkAttackPlayerDisabled);
 		Assert.True (CoreGameplay.Singleton.IsSharkAttackRaftDisabled);
 		Assert.Contains (Social.Reported, r => r.id.EndsWith ("BuyAnyExtras"));
-		Game.Seconds (61);
+		// a second purchase 50 s in gives its full 60 s
+		Game.Seconds (50);
+		UIExtrasItem guard = shop.GetChild ((int)PurchaseForGold.DisableSharkAttackPlayer).GetComponent<UIExtrasItem> ();
+		Main.GiveGold (guard.Amount);
+		Game.UI.RequestPurchaseForGold (guard);
+		Game.Seconds (11);
 		Assert.True (RenderSettings.fogDensity > 0.2f);
-		Assert.False (CoreGameplay.Singleton.IsSharkAttackPlayerDisabled);
+		Assert.True (CoreGameplay.Singleton.IsSharkAttackPlayerDisabled);
 		Assert.False (CoreGameplay.Singleton.IsSharkAttackRaftDisabled);
+		Game.Seconds (50);
+		Assert.False (CoreGameplay.Singleton.IsSharkAttackPlayerDisabled);
 
 		life.food.set (5);
 		Game.UI.RequestPurchaseForGold (shop.GetChild (0).GetComponent<UIExtrasItem> ());
@@ -145,7 +152,10 @@ public class AdTests
 	public void FreeGoldVideoWaitsBetweenRewards ()
 	{
 		Game.Start ();
-		Game.Seconds (1);
+		Game.CreateMap ("Bay");
+		// the revive window pauses the game; the wait runs on
+		PlayerLifeFunctionsSystem.Singleton.health.set (0);
+		Game.Seconds (101);
 		Game.UI.TryRewardedAdForFreeGold ();
 		Assert.Equal (2, DataSystem.API_GetGold ());
 		Game.Seconds (50);
