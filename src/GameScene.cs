@@ -36,9 +36,12 @@ public static class GameScene
 			Buildable b = prefab<Buildable> (t.ToString ());
 			b.type = t;
 			Vector3 size = new Vector3 (1.5f, t == BuildableType.Ladder ? 3 : 0.2f, 1.5f);
-			b.gameObject.AddComponent<MeshRenderer> ().localBounds = new Bounds (Vector3.zero, size);
+			// A ladder stands on its grid point and reaches past the next level
+			Vector3 center = new Vector3 (0, t == BuildableType.Ladder ? 1.5f : 0, 0);
+			b.gameObject.AddComponent<MeshRenderer> ().localBounds = new Bounds (center, size);
 			// On the layer that PlayerMovement.isInWater's ray looks for; a ladder is climbed from inside
 			BoxCollider box = b.gameObject.AddComponent<BoxCollider> ();
+			box.center = center;
 			box.size = size;
 			box.isTrigger = t == BuildableType.Ladder;
 			b.gameObject.layer = 10;

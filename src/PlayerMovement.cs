@@ -601,7 +601,7 @@ public class PlayerMovement : MonoBehaviour
 
 
 
-					moveDir = Vector3.up * up_input + ladder.transform.up * right_input;
+					moveDir = Vector3.up * up_input + ladder.transform.right * right_input;
 
 
 

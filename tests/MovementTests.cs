@@ -186,39 +186,52 @@ public class MovementTests
 	public void LaddersAreClimbedLeftAtTheTopAndDropped ()
 	{
 		Play (1);
-		// on the raft's front edge (z 2.25 to 3.75), from the sea up to 1.5
-		BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 2, 0, true);
+		// the hammer builds one on the deck's cell in front (z 0.75 to 2.25), from the deck up to 3
+		InventorySystem.Singleton.addItem (ItemType.Hammer, 1);
+		Game.Hold (ItemType.Hammer);
+		Game.UI.Clicked_SetBuildingElementPrev ();
+		Game.Use ();
 		Input.SetTouches (T (0, 100, 100, TouchPhase.Stationary));
 		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
 		Game.Seconds (1);
-		// walked into it at z 1.77, he climbs straight up
-		Assert.InRange (Body.position.y, 1.3f, 1.6f);
-		Assert.Equal (1.77f, Body.position.z, 2);
+		// walked into it at z 0.28, he climbs straight up; the stick's right moves him along its right
+		At (0, 2, 0.28f);
+		RaftJoystick.inputDir = new Vector3 (1, 0, 0);
+		Game.Seconds (0.5f);
+		At (0.5f, 2, 0.28f);
 		// a ladder destroyed under the player no longer holds him
-		BuildSystem.Singleton.deleteOnGrid (BuildableType.Ladder, 0, 0, 2, 0);
+		BuildSystem.Singleton.deleteOnGrid (BuildableType.Ladder, 0, 0, 1, 0);
 		RaftJoystick.inputDir = Vector3.zero;
 		Game.Seconds (1);
 		Assert.Equal (1.1f, Body.position.y, 3);
 
-		// above its top (1.5) + 0.8 he walks on, off its far side into the sea
-		BuildSystem.Singleton.spawnOnGrid (BuildableType.Ladder, 0, 0, 2, 0, true);
+		// built again: above its top + 0.8 he walks on, builds a floor in front one level up and steps onto it
+		Game.Use ();
 		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
-		Game.Seconds (2);
-		Assert.InRange (Body.position.y, 2.3f, 2.34f);
-		Assert.True (Body.position.z > 2.25f);
+		Game.Seconds (3.5f);
+		Assert.InRange (Body.position.y, 3.8f, 3.84f);
+		Game.UI.Clicked_SetBuildingElement ();
+		Game.Use ();
+		Game.Seconds (1);
+		RaftJoystick.inputDir = Vector3.zero;
+		Game.Seconds (1);
+		Assert.Equal (3.1f, Body.position.y, 3);
+		Assert.InRange (Body.position.z, 2.25f, 3.75f);
+		// off its far side into the sea
+		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
 		Game.Seconds (1.5f);
 		Assert.True (InWater);
 
-		// turned round, he climbs out of the sea and steps off onto the raft
+		// turned round, he climbs out of the sea on the ladder at the deck's edge and steps off onto the raft
 		RaftJoystick.inputDir = Vector3.zero;
 		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (108, 0) });
 		Game.Seconds (1);
 		RaftJoystick.inputDir = new Vector3 (0, 0, 1);
-		Game.Seconds (1.5f);
-		Assert.InRange (Body.position.y, 0.6f, 2.3f);
-		Assert.Equal (4.235f, Body.position.z, 2);
-		Game.Seconds (3);
+		Game.Seconds (4);
+		Assert.InRange (Body.position.y, 0.6f, 3.84f);
+		Assert.Equal (2.75f, Body.position.z, 2);
+		Game.Seconds (4);
 		Assert.Equal (1.1f, Body.position.y, 3);
-		Assert.InRange (Body.position.z, 0, 1.75f);
+		Assert.InRange (Body.position.z, -2.25f, 0.25f);
 	}
 }
