@@ -177,6 +177,8 @@ public static class GameScene
 			ui.PremiumMapWindow, ui.ImagePreviewWin, ui.CredtisWindow, ui.Window_GameRating, ui.FBInviteFriendsOfferWindow,
 			ui.SteeringInfoScreen, ui.MapLoadingScreen })
 			window.SetActive (false);
+		// The hook's charge circle starts empty
+		ui.FracCircle.fillAmount = 0;
 
 		UIInventory inventory = new GameObject ("UIInventory").AddComponent<UIInventory> ();
 		inventory.transform.SetParent (canvas, false);

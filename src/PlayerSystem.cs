@@ -119,9 +119,17 @@ public class PlayerSystem : ISystem
 			placeRot = (placeRot + 1) % 4;
 	}
 
+	//while USE is held with the hook, the charge circle shows how far the throw has charged
+	public override void OnUseHeld(float time)
+	{
+		if (activeItem == ItemType.Hook)
+			UIGamePlayMain.Singleton.API_SetFracCircleFrac(Mathf.Min(time * 8f, 10f) / 10f);
+	}
+
 	//USE acts with the held item when it is released; the hammer is BuildSystem's
 	public override void OnUseEnd(float time)
 	{
+		UIGamePlayMain.Singleton.API_SetFracCircleFrac(0);
 		ItemType t = activeItem;
 		if (t == ItemType.None || !ItemSystem.isItemUseable(t))
 			return;

@@ -24,13 +24,22 @@ public class HeldItemTests
 		Item item = GameObject.FindGameObjectsWithTag ("Items") [0].GetComponent<Item> ();
 		item.transform.position = new Vector3 (0, 0, 6);
 		int had = Game.Count (item.type);
-		// a tap drops it at his feet; held 0.75 s it flies 6
+		// a tap drops it at his feet; held 0.75 s it flies 6, as the charge circle shows, which empties on release
 		Game.Use ();
 		Assert.True (item != null);
-		Game.Use (0.75f);
+		Game.UI.Clicked_UseItemDown ();
+		Game.Seconds (0.75f);
+		Assert.Equal (0.61f, Game.UI.FracCircle.fillAmount, 2);
+		Game.UI.Clicked_UseItemUp ();
+		Game.Frames (1);
+		Assert.Equal (0, Game.UI.FracCircle.fillAmount);
 		Assert.True (item == null);
 		Assert.Equal (had + 1, Game.Count (item.type));
 		Assert.Equal ("+1", UINewItemQueue.Singleton.transform.GetChild (0).GetComponent<NewQueueItem> ().Num.text);
+		// full at the cap of 10
+		Game.UI.Clicked_UseItemDown ();
+		Game.Seconds (2);
+		Assert.Equal (1, Game.UI.FracCircle.fillAmount);
 	}
 
 	[Fact]
