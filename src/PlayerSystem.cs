@@ -123,7 +123,16 @@ public class PlayerSystem : ISystem
 	public override void OnUseHeld(float time)
 	{
 		if (activeItem == ItemType.Hook)
-			UIGamePlayMain.Singleton.API_SetFracCircleFrac(Mathf.Min(time * 8f, 10f) / 10f);
+			UIGamePlayMain.Singleton.API_SetFracCircleFrac(hookDistance(time) / hookRange);
+	}
+
+	//the longest hook throw
+	const float hookRange = 10f;
+
+	//how far the hook lands after USE was held this long: 8 a second, up to hookRange
+	static float hookDistance(float time)
+	{
+		return Mathf.Min(time * 8f, hookRange);
 	}
 
 	//USE acts with the held item when it is released; the hammer is BuildSystem's
@@ -184,11 +193,11 @@ public class PlayerSystem : ISystem
 		}
 	}
 
-	//the longer USE was held, the farther the hook lands (8 a second, up to 10); it catches the
-	//floating item nearest to that spot
+	//the longer USE was held, the farther the hook lands; it catches the floating item nearest to
+	//that spot
 	void throwHook(float time)
 	{
-		Vector3 spot = inFront(Mathf.Min(time * 8f, 10f));
+		Vector3 spot = inFront(hookDistance(time));
 		Item best = null;
 		float bestDist = 1.5f;
 		foreach (GameObject go in GameObject.FindGameObjectsWithTag("Items"))
