@@ -443,9 +443,9 @@ public class PlayerMovement : MonoBehaviour
 		// at 60 fps each frame moves 0.1 of the way.
 		float slerp = slerpSpeed * 60 * Time.deltaTime;
 
-		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(rotY, deltaX + rotX, 0), slerp);
+		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, deltaX + rotX, 0), slerp);
 
-		camTr.localRotation = Quaternion.Slerp(camTr.localRotation, Quaternion.Euler(camTr.localRotation.x - rotY, rotX, 0), slerp);
+		camTr.localRotation = Quaternion.Slerp(camTr.localRotation, Quaternion.Euler(-rotY, rotX, 0), slerp);
 
 		if (jmpTime > 0)
 		{

@@ -39,9 +39,9 @@ class TestClientTCP {
 		if (st == TestNetState.Ready) {
 			receivePackets();
 		} else if (st == TestNetState.Connecting) {
-			// Poll waits up to one second (the value is in microseconds); writable means the
-			// connect attempt is over, and Connected tells success from failure.
-			bool read = s.Poll (1000000, SelectMode.SelectWrite);
+			// Poll waits up to one second (the value is in microseconds); writable or in error means
+			// the connect attempt is over, and Connected tells success from failure.
+			bool read = s.Poll (1000000, SelectMode.SelectWrite) || s.Poll (0, SelectMode.SelectError);
 			if (read) {
 				if (s.Connected) {
 					Debug.Log ("TCP - CONNECTED ");
@@ -55,6 +55,7 @@ class TestClientTCP {
 					Debug.Log ("TCP - failed ");
 					// Socket error
 					st = TestNetState.ConnectionFailed;
+				s.Close ();
 				}
 			} else {
 				Debug.Log ("TCP - NOT ready ");

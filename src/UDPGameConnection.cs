@@ -195,8 +195,8 @@ internal class UDPGameConnection
                }
             }
          
-         } catch (Exception) {
-         
+         } catch (Exception e) {
+            Debug.Log ("UDP: failed to read packet: " + e.Message);
          }
       }
    }

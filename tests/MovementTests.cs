@@ -135,10 +135,12 @@ public class MovementTests
 		Game.Seconds (1);
 		Assert.Equal (z + 0.75f, Body.position.z, 3);
 
-		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (-6, 0) });
+		// turned left and looking 80 degrees up, he still swims at full speed
+		Game.UI.OnDragOnTapDetector (new PointerEventData { delta = new Vector2 (-6, 48) });
 		Game.Seconds (2);
 		Assert.Equal (-10, PlayerMovement.Singleton.getRotX (), 3);
 		Assert.Equal (350, Game.Yaw (Body), 1);
+		Assert.Equal (0.985f, Camera.main.transform.forward.y, 3);
 		Assert.True (Body.position.x < -0.05f);
 
 		// the raft's side stops a swimmer, and a jump takes him back on board
