@@ -108,9 +108,7 @@ public class PlayerSystem : ISystem
 	public static Vector3 inFront(float dist)
 	{
 		Transform p = PlayerMovement.Singleton.transform;
-		Vector3 f = p.forward;
-		f.y = 0;
-		return p.position + f.normalized * dist;
+		return p.position + p.forward * dist;
 	}
 
 	public override void OnRotateEnd(float time)

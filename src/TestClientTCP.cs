@@ -55,7 +55,7 @@ class TestClientTCP {
 					Debug.Log ("TCP - failed ");
 					// Socket error
 					st = TestNetState.ConnectionFailed;
-				s.Close ();
+					s.Close ();
 				}
 			} else {
 				Debug.Log ("TCP - NOT ready ");
