@@ -40,7 +40,7 @@ public class BuildSystem : ISystem
 			return null;
 		}
 
-		GameObject go = (GameObject)Instantiate(buildablePrefabs[i]);
+		GameObject go = Instantiate(buildablePrefabs[i]);
 		go.transform.position = new Vector3(x * CellSize, y * LevelHeight, z * CellSize);
 		go.transform.rotation = Quaternion.Euler(0, rotIndex * 90, 0);
 		go.SetActive(true);

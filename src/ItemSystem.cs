@@ -200,7 +200,7 @@ public class ItemSystem : ISystem
 		smlX -= 5;
 
 		float x = Random.RandomRange (smlX, lngX);
-		GameObject obj = (GameObject)GameObject.Instantiate (chosen);
+		GameObject obj = GameObject.Instantiate (chosen);
 
 		// Items appear 10 units behind the rearmost raft block so they drift toward it. ofsAlong
 		// then moves them along the current and ofsCross moves them sideways.

@@ -24,7 +24,7 @@ class NetworkedPlayersSystem {
 		if (players.Count > i)
 			return players[i];
 
-		GameObject go = (GameObject)GameObject.Instantiate(NetworkManager.Singleton.pfb_netPlayer);
+		GameObject go = GameObject.Instantiate(NetworkManager.Singleton.pfb_netPlayer);
 		go.active = true;
 		NetPlayer np = go.GetComponent<NetPlayer> ();
 		players.Add (np);

@@ -213,9 +213,9 @@ public class PalmBox : MonoBehaviour {
 	public void writeTo(BinaryWriter bw) {
 		bw.Write ((int)state);
 
-		bw.Write ((int)axeHitsLeftToDestroyTree);
+		bw.Write (axeHitsLeftToDestroyTree);
 
-		bw.Write ((float)totalGrowTime);
-		bw.Write ((float)nowGrowTime);
+		bw.Write (totalGrowTime);
+		bw.Write (nowGrowTime);
 	}
 }

@@ -22,7 +22,7 @@ public class LifeBar {
         cur = 75;
     }
     public float getFrac() {
-        return (float) cur / (float)max;
+        return cur / max;
     }
     public void set(float f) {
         cur = f;

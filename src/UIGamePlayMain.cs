@@ -1470,7 +1470,7 @@ public class UIGamePlayMain : IUIController
         {
             mapPreviewTex.gameObject.SetActive(true);
         }
-        LocalMapName.text = mapName.ToString().Replace("_", " ").ToUpper();
+        LocalMapName.text = mapName.Replace("_", " ").ToUpper();
 
     }
 
@@ -1517,7 +1517,7 @@ public class UIGamePlayMain : IUIController
 
             // Underscores in the save name are shown as spaces. DataStr keeps the raw name for
             // loading.
-            temp.transform.GetChild(0).GetComponent<Text>().text = str.ToString().Replace("_", " ");
+            temp.transform.GetChild(0).GetComponent<Text>().text = str.Replace("_", " ");
 
             temp.transform.GetChild(0).gameObject.AddComponent<Shadow>();
             temp.transform.GetChild(0).gameObject.GetComponent<Shadow>().effectColor = Color.black;
@@ -1554,7 +1554,7 @@ public class UIGamePlayMain : IUIController
         }
         else
         {
-            m_lastFramerate = (float)m_frameCounter / m_timeCounter;
+            m_lastFramerate = m_frameCounter / m_timeCounter;
             m_frameCounter = 0;
             m_timeCounter = 0.0f;
         }

@@ -212,7 +212,7 @@ public class UIMultiplayer : MonoBehaviour
 	public void ShowChangeNameWindow()
 	{
 		ChangeNameWindow.SetActive(true);
-		MultiplayerNameField.text = DataSystem.Multiplayer_GetName().ToString();
+		MultiplayerNameField.text = DataSystem.Multiplayer_GetName();
 	}
 
 	public void HideChangeNameWindow()
