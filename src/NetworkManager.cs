@@ -218,12 +218,9 @@ public class NetworkManager : MonoBehaviour {
 			return;
 		}
 
-		BuildableType bt = b.type;
 		// The grid position and rotation index are what the peers get, not a reference to the
 		// object.
-		int x = b.gridX, y = b.gridY, z = b.gridZ, i = b.rotIndex;
-		
-		udpGame.onLocalPlayerDestroyedBuildable(bt, x, y, z, i);
+		udpGame.onLocalPlayerDestroyedBuildable(b.type, b.gridX, b.gridY, b.gridZ, b.rotIndex);
 	}
 	
 

@@ -129,12 +129,9 @@ public class PlayerMovement : MonoBehaviour
 	}
 	private float getFixedSens()
 	{
-		float sen = UIGamePlayMain.GlobalSensivity;
-
-		float ret = sen + 0.1f;
 		// Maps sensitivity s to (s + 0.1) / 1.1, so 1 stays 1 and 0 becomes about 0.09, keeping
 		// the look from freezing at zero.
-		return ret / 1.1f;
+		return (UIGamePlayMain.GlobalSensivity + 0.1f) / 1.1f;
 	}
 
 	float rotX = 0;
@@ -234,19 +231,8 @@ public class PlayerMovement : MonoBehaviour
 
 		int controlingMode = UIGamePlayMain.Singleton.GetControllingMode();
 
-		bool anyWindow;
-		if (UIGamePlayMain.Singleton.IsGameMenuMode && !UIInventory.Singleton.IsAnyImportantWindowOpen()  && !UIGamePlayMain.Singleton.IsAnyImportantWindowOpen())
-		{
-			anyWindow = true;
-		}
-		else
-		{
-			anyWindow = false;
-		}
-
 		// The camera follows the body every frame before any input is read.
 		c.transform.position = this.transform.position + (this.transform.up * camOfsUp);
-		Vector2 mouseInput = Vector2.zero;
 		moveDir = Vector3.zero;
 
 		if (controlingMode == 0)
@@ -432,7 +418,6 @@ public class PlayerMovement : MonoBehaviour
 			}
 		}
 
-		float deltaX = 0;
 		Transform camTr = Camera.main.transform;
 
 		// Pitch is clamped after wrapping so up and down look stays within plus or minus 80
@@ -443,7 +428,7 @@ public class PlayerMovement : MonoBehaviour
 		// at 60 fps each frame moves 0.1 of the way.
 		float slerp = slerpSpeed * 60 * Time.deltaTime;
 
-		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, deltaX + rotX, 0), slerp);
+		transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, rotX, 0), slerp);
 
 		camTr.localRotation = Quaternion.Slerp(camTr.localRotation, Quaternion.Euler(-rotY, rotX, 0), slerp);
 
@@ -693,7 +678,6 @@ public class PlayerMovement : MonoBehaviour
 			if(timeNotGrounded > 0.05f)
 			{
 				//player hits the ground after falling for some time
-				float fallHeight = fallStartHeight - this.transform.position.y;                
 				SoundSystem.Singleton.OnPlayerLanded(groundType);
 			}
 			else if(speed > 0.5f)

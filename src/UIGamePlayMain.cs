@@ -1916,18 +1916,14 @@ public class UIGamePlayMain : IUIController
             // The reward is 0.2 gold per newly invited friend, truncated to a whole number. 4
             // friends give 0 gold, 5 give 1 and 12 give 2. Friends already marked as invited are
             // neither counted nor rewarded again.
-            double te = 0.20 * c;
+            int earnedGold = (int)(0.20 * c);
 
-            float gola = (float)te;
-
-            int si = (int)gola;
-
-            if (si > 0)
+            if (earnedGold > 0)
             {
-                Main.GiveGold(si);
+                Main.GiveGold(earnedGold);
             }
 
-            API_ShowNotification("You invited " + c.ToString() + " new friends. You earned: " + si.ToString() + " Gold. Remember that you won't be rewarded for inviting the same friends.");
+            API_ShowNotification("You invited " + c.ToString() + " new friends. You earned: " + earnedGold.ToString() + " Gold. Remember that you won't be rewarded for inviting the same friends.");
         }
         else
         {

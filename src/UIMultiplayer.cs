@@ -56,8 +56,7 @@ public class UIMultiplayer : MonoBehaviour
 	public void ShowMultiplayerUI()
 	{
 		MultiplayerWindow.SetActive(true);
-		string text = DataSystem.Multiplayer_GetName();
-		if (text == string.Empty)
+		if (DataSystem.Multiplayer_GetName() == string.Empty)
 		{
 			ShowChangeNameWindow();
 		}
@@ -87,9 +86,8 @@ public class UIMultiplayer : MonoBehaviour
 
 	public void OnTryJoinWithPassword()
 	{
-		string text = passwordField.text;
 		MultiplayerWaitingWindow.SetActive(true);
-		NetworkManager.Singleton.tryToJoinRoom(lastClickedServerItem.info.name, text);
+		NetworkManager.Singleton.tryToJoinRoom(lastClickedServerItem.info.name, passwordField.text);
 	}
 
 	public void OnPasswordResponse()

@@ -66,8 +66,7 @@ public class UINewItemQueue : MonoBehaviour
 	public void OnNewItem(ItemType type, int count)
 	{
 		bool flag = false;
-		NewQueueItem[] slots = Slots;
-		foreach (NewQueueItem newQueueItem in slots)
+		foreach (NewQueueItem newQueueItem in Slots)
 		{
 			if (!newQueueItem.gameObject.active)
 			{

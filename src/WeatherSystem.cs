@@ -61,18 +61,18 @@ public class WeatherSystem : ISystem
 	{
 		// The random value becomes both the starting time and the target density, so the blend
 		// begins just past the start.
-		float num = (currentWeatherTime = Random.Range(0.5f, 0.8f));
+		currentWeatherTime = Random.Range(0.5f, 0.8f);
 		startFogDenst = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
 		CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-		targetFogDenst = num;
+		targetFogDenst = currentWeatherTime;
 	}
 
 	public void SetMediumFoggy()
 	{
-		float num = (currentWeatherTime = Random.Range(0.01f, 0.1f));
+		currentWeatherTime = Random.Range(0.01f, 0.1f);
 		startFogDenst = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
 		CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-		targetFogDenst = num;
+		targetFogDenst = currentWeatherTime;
 	}
 
 	private void Update()
