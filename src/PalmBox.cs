@@ -119,7 +119,7 @@ public class PalmBox : MonoBehaviour {
 			return;
 
 		GameObject.Destroy(but.gameObject);
-		but = null;;
+		but = null;
 	}
 
 	public void startGrowing() {

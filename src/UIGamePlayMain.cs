@@ -1512,7 +1512,7 @@ public class UIGamePlayMain : IUIController
             GameObject temp = UnityEngine.Object.Instantiate(Prefab_DefaultBtnForMapLoading) as GameObject;
 
             temp.transform.SetParent(ScrollView_GameList.content.transform);
-            temp.transform.localScale = UnityEngine.Vector3.one;
+            temp.transform.localScale = Vector3.one;
 
 
             // Underscores in the save name are shown as spaces. DataStr keeps the raw name for

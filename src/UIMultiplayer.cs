@@ -68,7 +68,7 @@ public class UIMultiplayer : MonoBehaviour
 	public void TryJoinToServer(ServerItem serverInfo)
 	{
 		lastClickedServerItem = serverInfo;
-		UnityEngine.Debug.Log("TryJoinToServer " + serverInfo.info.name);
+		Debug.Log("TryJoinToServer " + serverInfo.info.name);
 		if (serverInfo.info.isPassword)
 		{
 			PasswordWindow.SetActive(true);
@@ -158,12 +158,12 @@ public class UIMultiplayer : MonoBehaviour
 		// Only one list request runs at a time; repeated clicks while busy are just logged.
 		if (tcp_getRoomsList == null)
 		{
-			UnityEngine.Debug.Log("RequestRefreshServerList - starting request");
+			Debug.Log("RequestRefreshServerList - starting request");
 			tcp_getRoomsList = new TCPRequestGetRoomsList();
 		}
 		else
 		{
-			UnityEngine.Debug.Log("RequestRefreshServerList - already busy");
+			Debug.Log("RequestRefreshServerList - already busy");
 		}
 	}
 
@@ -174,7 +174,7 @@ public class UIMultiplayer : MonoBehaviour
 		foreach (ServerItem uIServer in UIServerList)
 		{
 			uIServer.gameObject.transform.SetParent(null);
-			UnityEngine.Object.Destroy(uIServer.gameObject);
+			Object.Destroy(uIServer.gameObject);
 		}
 		UIServerList.Clear();
 		if (servers == null)
@@ -191,7 +191,7 @@ public class UIMultiplayer : MonoBehaviour
 		for (int i = 0; i < servers.Length; i++)
 		{
 			ServerInfo roomInfo = servers[i];
-			ServerItem component = ((GameObject)UnityEngine.Object.Instantiate(UIServerItem)).GetComponent<ServerItem>();
+			ServerItem component = ((GameObject)Object.Instantiate(UIServerItem)).GetComponent<ServerItem>();
 			component.gameObject.SetActive(true);
 			component.transform.SetParent(ServerListContent);
 			component.transform.localScale = Vector3.one;

@@ -45,7 +45,7 @@ public class UINewItemQueue : MonoBehaviour
 	private void RespawnItem(NewQueueItem slot, ItemType itemtype, int count)
 	{
 		slot.gameObject.SetActive(true);
-		slot.gameObject.transform.SetParent(base.transform);
+		slot.gameObject.transform.SetParent(transform);
 		slot.gameObject.transform.localScale = Vector3.one;
 		slot.alpha = 1f;
 		ItemInfo itemInfo = ItemSystem.API_GetItemInfo(itemtype);
@@ -78,7 +78,7 @@ public class UINewItemQueue : MonoBehaviour
 		// Every slot is visible, so the oldest entry, child 0, is reused.
 		if (!flag)
 		{
-			Transform child = base.transform.GetChild(0);
+			Transform child = transform.GetChild(0);
 			if (child != null)
 			{
 				RespawnItem(child.gameObject.GetComponent<NewQueueItem>(), type, count);

@@ -38,15 +38,15 @@ public class WaterPurifier : MonoBehaviour
 				but = UIGamePlayMain.Singleton.createButton3D();
 			}
 		}
-		but.SetButton3DPos(base.transform.position + Vector3.up);
-		but.SetOwner(base.gameObject);
+		but.SetButton3DPos(transform.position + Vector3.up);
+		but.SetOwner(gameObject);
 		but.SetButton3DText(s);
 		but.gameObject.active = true;
 	}
 
 	public void destroyButton()
 	{
-		if (!(but == null))
+		if (but != null)
 		{
 			Object.Destroy(but.gameObject);
 			but = null;
@@ -78,23 +78,23 @@ public class WaterPurifier : MonoBehaviour
 		switch (s)
 		{
 		case WaterPurifierState.Empty:
-			base.transform.FindChild("mug_water_src").gameObject.active = false;
-			base.transform.FindChild("mug_water_dst").gameObject.active = false;
-			base.transform.FindChild("mug_body_dst").gameObject.active = false;
+			transform.FindChild("mug_water_src").gameObject.active = false;
+			transform.FindChild("mug_water_dst").gameObject.active = false;
+			transform.FindChild("mug_body_dst").gameObject.active = false;
 			break;
 		case WaterPurifierState.Purifying:
 			// fire must already be found through setupFireIfNeeded, which Start and readFrom call
 			// first.
 			fire.active = true;
-			base.transform.FindChild("mug_water_src").gameObject.active = true;
-			base.transform.FindChild("mug_water_dst").gameObject.active = false;
-			base.transform.FindChild("mug_body_dst").gameObject.active = true;
+			transform.FindChild("mug_water_src").gameObject.active = true;
+			transform.FindChild("mug_water_dst").gameObject.active = false;
+			transform.FindChild("mug_body_dst").gameObject.active = true;
 			break;
 		case WaterPurifierState.Ready:
 			fire.active = false;
-			base.transform.FindChild("mug_water_src").gameObject.active = false;
-			base.transform.FindChild("mug_water_dst").gameObject.active = true;
-			base.transform.FindChild("mug_body_dst").gameObject.active = true;
+			transform.FindChild("mug_water_src").gameObject.active = false;
+			transform.FindChild("mug_water_dst").gameObject.active = true;
+			transform.FindChild("mug_body_dst").gameObject.active = true;
 			setupButton("Pickup drinkable water.");
 			break;
 		}
@@ -116,7 +116,7 @@ public class WaterPurifier : MonoBehaviour
 	{
 		if (fire == null)
 		{
-			fire = base.transform.Find("Fire").gameObject;
+			fire = transform.Find("Fire").gameObject;
 			fire.active = false;
 		}
 	}
@@ -155,7 +155,7 @@ public class WaterPurifier : MonoBehaviour
 			// Ready is set on the first frame that timeLeft drops below zero, not exactly at zero.
 			if (timeLeft < 0f)
 			{
-				UnityEngine.Debug.Log("PURRREADY!!");
+				Debug.Log("PURRREADY!!");
 				setState(WaterPurifierState.Ready);
 			}
 		}

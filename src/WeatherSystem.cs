@@ -19,7 +19,7 @@ public class WeatherSystem : ISystem
 	private void Awake()
 	{
 		Singleton = this;
-		base.IsLoaded = true;
+		IsLoaded = true;
 		InvokeRepeating("UpdateWeather", weatherChangeTime, weatherChangeTime);
 	}
 
