@@ -41,8 +41,8 @@ class TestClientTCP {
 		} else if (st == TestNetState.Connecting) {
 			// Poll waits up to one second (the value is in microseconds); writable or in error means
 			// the connect attempt is over, and Connected tells success from failure.
-			bool read = s.Poll (1000000, SelectMode.SelectWrite) || s.Poll (0, SelectMode.SelectError);
-			if (read) {
+			bool done = s.Poll (1000000, SelectMode.SelectWrite) || s.Poll (0, SelectMode.SelectError);
+			if (done) {
 				if (s.Connected) {
 					Debug.Log ("TCP - CONNECTED ");
 					st = TestNetState.Ready;

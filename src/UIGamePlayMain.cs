@@ -190,20 +190,20 @@ public class UIGamePlayMain : IUIController
 
     public float GetCanvasScalerScreenScale()
     {
-        float curScX = Screen.height;
+        float curScY = Screen.height;
         float refScY = CanvasScalerForCanvas1.referenceResolution.y;
 
         // Both branches return Screen.height / referenceResolution.y. A height of 1200 with a
         // reference of 600 gives 1 + 1 = 2, and a height of 300 gives 0.5.
         float mlt = 1;
-        if (curScX > refScY)
+        if (curScY > refScY)
         {
-            float p = (curScX - refScY) / refScY;
+            float p = (curScY - refScY) / refScY;
             mlt = 1 + p;
         }
         else
         {
-            mlt = curScX / refScY;
+            mlt = curScY / refScY;
         }
         return mlt;
     }

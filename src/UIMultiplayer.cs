@@ -171,10 +171,10 @@ public class UIMultiplayer : MonoBehaviour
 	{
 		// Old entries are removed from the content parent before Destroy, which only takes effect
 		// at the end of the frame, so they drop out of the layout at once.
-		foreach (ServerItem uIServer in UIServerList)
+		foreach (ServerItem oldItem in UIServerList)
 		{
-			uIServer.gameObject.transform.SetParent(null);
-			Object.Destroy(uIServer.gameObject);
+			oldItem.gameObject.transform.SetParent(null);
+			Object.Destroy(oldItem.gameObject);
 		}
 		UIServerList.Clear();
 		if (servers == null)
@@ -191,12 +191,12 @@ public class UIMultiplayer : MonoBehaviour
 		for (int i = 0; i < servers.Length; i++)
 		{
 			ServerInfo roomInfo = servers[i];
-			ServerItem component = ((GameObject)Object.Instantiate(UIServerItem)).GetComponent<ServerItem>();
-			component.gameObject.SetActive(true);
-			component.transform.SetParent(ServerListContent);
-			component.transform.localScale = Vector3.one;
-			component.Init(roomInfo);
-			UIServerList.Add(component);
+			ServerItem item = ((GameObject)Object.Instantiate(UIServerItem)).GetComponent<ServerItem>();
+			item.gameObject.SetActive(true);
+			item.transform.SetParent(ServerListContent);
+			item.transform.localScale = Vector3.one;
+			item.Init(roomInfo);
+			UIServerList.Add(item);
 		}
 	}
 

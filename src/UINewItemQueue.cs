@@ -17,12 +17,12 @@ public class UINewItemQueue : MonoBehaviour
 	{
 		for (int i = 0; i < Slots.Length; i++)
 		{
-			NewQueueItem component = ((GameObject)Object.Instantiate(Prefab_NewItem)).GetComponent<NewQueueItem>();
-			component.transform.SetParent(null);
-			component.transform.localScale = Vector3.one;
-			component.alpha = 1f;
-			component.gameObject.SetActive(false);
-			Slots[i] = component;
+			NewQueueItem slot = ((GameObject)Object.Instantiate(Prefab_NewItem)).GetComponent<NewQueueItem>();
+			slot.transform.SetParent(null);
+			slot.transform.localScale = Vector3.one;
+			slot.alpha = 1f;
+			slot.gameObject.SetActive(false);
+			Slots[i] = slot;
 		}
 	}
 
@@ -65,18 +65,18 @@ public class UINewItemQueue : MonoBehaviour
 
 	public void OnNewItem(ItemType type, int count)
 	{
-		bool flag = false;
-		foreach (NewQueueItem newQueueItem in Slots)
+		bool respawned = false;
+		foreach (NewQueueItem slot in Slots)
 		{
-			if (!newQueueItem.gameObject.active)
+			if (!slot.gameObject.active)
 			{
-				RespawnItem(newQueueItem, type, count);
-				flag = true;
+				RespawnItem(slot, type, count);
+				respawned = true;
 				break;
 			}
 		}
 		// Every slot is visible, so the oldest entry, child 0, is reused.
-		if (!flag)
+		if (!respawned)
 		{
 			Transform child = transform.GetChild(0);
 			if (child != null)

@@ -8,9 +8,9 @@ public class WeatherSystem : ISystem
 {
 	public static WeatherSystem Singleton;
 
-	private float targetFogDenst;
+	private float targetFogDensity;
 
-	private float startFogDenst;
+	private float startFogDensity;
 
 	private float currentWeatherTime;
 
@@ -26,23 +26,23 @@ public class WeatherSystem : ISystem
 	private void UpdateWeather()
 	{
 		currentWeatherTime = 0f;
-		int num = Random.Range(0, 100);
-		startFogDenst = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
+		int rnd = Random.Range(0, 100);
+		startFogDensity = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
 		// Random.Range over ints excludes 100, so 96 to 99 gives the dense case, 4 values in all.
-		if (num > 95)
+		if (rnd > 95)
 		{
 			CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-			targetFogDenst = Random.Range(0.3f, 0.5f);
+			targetFogDensity = Random.Range(0.3f, 0.5f);
 		}
-		else if (num > 75)
+		else if (rnd > 75)
 		{
 			CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-			targetFogDenst = Random.Range(0.01f, 0.1f);
+			targetFogDensity = Random.Range(0.01f, 0.1f);
 		}
 		else
 		{
 			CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-			targetFogDenst = 0f;
+			targetFogDensity = 0f;
 			// Clearing starts halfway, so fog fades in 60 seconds instead of 120.
 			currentWeatherTime = weatherChangeTime / 2f;
 		}
@@ -51,9 +51,9 @@ public class WeatherSystem : ISystem
 	public void SetClearSky()
 	{
 		currentWeatherTime = 0f;
-		startFogDenst = 0f;
+		startFogDensity = 0f;
 		CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-		targetFogDenst = 0f;
+		targetFogDensity = 0f;
 		currentWeatherTime = 0f;
 	}
 
@@ -62,17 +62,17 @@ public class WeatherSystem : ISystem
 		// The random value becomes both the starting time and the target density, so the blend
 		// begins just past the start.
 		currentWeatherTime = Random.Range(0.5f, 0.8f);
-		startFogDenst = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
+		startFogDensity = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
 		CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-		targetFogDenst = currentWeatherTime;
+		targetFogDensity = currentWeatherTime;
 	}
 
 	public void SetMediumFoggy()
 	{
 		currentWeatherTime = Random.Range(0.01f, 0.1f);
-		startFogDenst = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
+		startFogDensity = CoreGameplay.Singleton.timeofdaymanager.FogDensity;
 		CoreGameplay.Singleton.timeofdaymanager.FogColor = RenderSettings.ambientSkyColor;
-		targetFogDenst = currentWeatherTime;
+		targetFogDensity = currentWeatherTime;
 	}
 
 	private void Update()
@@ -83,9 +83,9 @@ public class WeatherSystem : ISystem
 		float t = currentWeatherTime / weatherChangeTime;
 		// With both the current and the target density at zero, interpolation and timing stop
 		// until new fog is chosen.
-		if (CoreGameplay.Singleton.timeofdaymanager.FogDensity != 0f || targetFogDenst != 0f)
+		if (CoreGameplay.Singleton.timeofdaymanager.FogDensity != 0f || targetFogDensity != 0f)
 		{
-			CoreGameplay.Singleton.timeofdaymanager.FogDensity = Mathf.Lerp(startFogDenst, targetFogDenst, t);
+			CoreGameplay.Singleton.timeofdaymanager.FogDensity = Mathf.Lerp(startFogDensity, targetFogDensity, t);
 			CoreGameplay.Singleton.timeofdaymanager.UpdateFog();
 			currentWeatherTime += Time.deltaTime;
 		}
