@@ -1025,7 +1025,7 @@ public class UIGamePlayMain : IUIController
 
         // Tries an interstitial every 300 seconds. ShowAd itself still skips it while ads are
         // removed or while the interval since the last ad has not passed.
-        InvokeRepeating("AutoAdTrigger", 300, 300);
+        InvokeRepeating("AutoAdTrigger", AdInterval, AdInterval);
     }
 
     public void OnTakeDamage()
