@@ -10,7 +10,7 @@ public class Item : MonoBehaviour
 		//drift with the water current computed by ItemSystem
 		if (ItemSystem.Singleton == null)
 			return;
-		transform.position += ItemSystem.Singleton.cd;
+		transform.position += ItemSystem.Singleton.frameDrift;
 
 		//an item that has drifted well past the raft is gone
 		if (transform.position.z > BuildSystem.Singleton.maxZ + 50)

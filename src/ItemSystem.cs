@@ -215,12 +215,12 @@ public class ItemSystem : ISystem
 	{
 		
 	}
-	public Vector3 cd;
+	public Vector3 frameDrift;
 	//called from Update(), spawns new items sometimes
 	public void updateFloatingItems(float dt)
 	{
 		//water drift for this frame
-		cd = waterSpeed * waterDirection * dt;
+		frameDrift = waterSpeed * waterDirection * dt;
 
 		//spawn floating items
 		timeUntilNextItem -= dt;
