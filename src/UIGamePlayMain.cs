@@ -1509,21 +1509,21 @@ public class UIGamePlayMain : IUIController
 
         foreach (string str in list)
         {
-            GameObject temp = UnityEngine.Object.Instantiate(Prefab_DefaultBtnForMapLoading) as GameObject;
+            GameObject mapButton = UnityEngine.Object.Instantiate(Prefab_DefaultBtnForMapLoading) as GameObject;
 
-            temp.transform.SetParent(ScrollView_GameList.content.transform);
-            temp.transform.localScale = Vector3.one;
+            mapButton.transform.SetParent(ScrollView_GameList.content.transform);
+            mapButton.transform.localScale = Vector3.one;
 
 
             // Underscores in the save name are shown as spaces. DataStr keeps the raw name for
             // loading.
-            temp.transform.GetChild(0).GetComponent<Text>().text = str.Replace("_", " ");
+            mapButton.transform.GetChild(0).GetComponent<Text>().text = str.Replace("_", " ");
 
-            temp.transform.GetChild(0).gameObject.AddComponent<Shadow>();
-            temp.transform.GetChild(0).gameObject.GetComponent<Shadow>().effectColor = Color.black;
+            mapButton.transform.GetChild(0).gameObject.AddComponent<Shadow>();
+            mapButton.transform.GetChild(0).gameObject.GetComponent<Shadow>().effectColor = Color.black;
 
-            temp.GetComponent<DefaultButtonHandler>().DataStr = str;
-            temp.GetComponent<DefaultButtonHandler>().BtnType = ButtonType.LoadMap;
+            mapButton.GetComponent<DefaultButtonHandler>().DataStr = str;
+            mapButton.GetComponent<DefaultButtonHandler>().BtnType = ButtonType.LoadMap;
 
         }
 
