@@ -141,7 +141,6 @@ public class PlayerMovement : MonoBehaviour
 	float jmpTime = 0;
 	float jmpTimeS = 0;
 	Vector3 jmpVel = Vector3.zero;
-	float fallStartHeight = 0;
 
 	public Vector3 pozition;
 
@@ -410,14 +409,6 @@ public class PlayerMovement : MonoBehaviour
 			moveDir = transform.TransformDirection(new Vector3(ArrayController.moveVec.y, 0, ArrayController.moveVec.x));
 		}
 
-		if (!ch.isGrounded)
-		{
-			if (ch.velocity.y < 0 && ch.transform.position.y > fallStartHeight)
-			{
-				fallStartHeight = ch.transform.position.y;
-			}
-		}
-
 		Transform camTr = Camera.main.transform;
 
 		// Pitch is clamped after wrapping so up and down look stays within plus or minus 80
@@ -622,9 +613,6 @@ public class PlayerMovement : MonoBehaviour
 					// A third of the ground velocity is carried into the jump.
 					velocityJ /= 3.0f;
 					velocityJ.y = jumpSpeed;
-					// A very low start height makes sure the fall start is taken again from the
-					// top of the jump.
-					fallStartHeight = -9999;
 				}
 				else
 				{
